@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using System.Printing;
+
+namespace QuasaNor
+{
+    /// <summary>
+    /// Acts only on the app-wide App.undoBuffer and App.redoBuffer stacks, so every instance shares
+    /// the same history.
+    /// </summary>
+    class ChangeManager
+    {
+        /// <summary>
+        /// Empties the shared stacks in place, so every holder of a reference to them sees them
+        /// cleared.
+        /// </summary>
+        public void clear()
+        {
+          Stack<changeUnit> undo = new Stack<changeUnit>();
+          undo = App.undoBuffer;
+          undo.Clear();
+
+          Stack<changeUnit> redo = new Stack<changeUnit>();
+          redo = App.redoBuffer;
+          redo.Clear();
+        }
+        /// <summary>
+        /// The last entry pushed is the first one undone. ScenePart is a class, so the entry keeps
+        /// a reference, and later edits to sp show through it.
+        /// </summary>
+        public void addUndo(String action, int index,ScenePart sp)
+        {
+            changeUnit cu = new changeUnit();
+            cu.Action = action;
+            cu.Index = index;
+            cu.ScenePart = sp;
+            Stack<changeUnit> undoBuffer = new Stack<changeUnit>();
+            undoBuffer = App.undoBuffer;
+            undoBuffer.Push(cu);
+        }
+
+        public void addRedo(String action, int index, ScenePart sp)
+        {
+            changeUnit cu = new changeUnit();
+            cu.Action = action;
+            cu.Index = index;
+            cu.ScenePart = sp;
+            Stack<changeUnit> redoBuffer = new Stack<changeUnit>();
+            redoBuffer = App.redoBuffer;
+            redoBuffer.Push(cu);
+        }
+ 
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.ObjectModel;
+
+
+namespace QuasaNor
+{
+    class CurrentFreenotes
+    {
+        /// <summary>
+        /// Returns App.FreeNotes itself, so edits show wherever it is bound.
+        /// </summary>
+        public ObservableCollection<FreeNote> GetFreeNotes ()
+        {
+            ObservableCollection<FreeNote> c = App.FreeNotes;
+            return c;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace QuasaNor
+{
+    class TODs
+    {
+        public Dictionary<String,String> GetTODs()
+        {
+            // Returns the shared App.TODs itself, not a copy, so changes reach the application
+            // data.
+            Dictionary<String,String> t=new Dictionary<String,String>();
+            t = App.TODs;
+            return t;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+
+namespace QuasaNor
+{
+    class Titles
+    {
+        /// <summary>
+        /// Returns the shared App.Titles instance, not a copy. Changes made by the caller alter it
+        /// for everyone.
+        /// </summary>
+        public Dictionary<string, string> GetTitles()
+        {
+            Dictionary<string, string> titles = new Dictionary<string, string>();
+
+            titles = App.Titles;
+
+            return titles;
+        }
+    }
+}
