@@ -10,8 +10,18 @@ namespace QuasaNor
     class formatScreenplay
     {
         public formatScreenplay(PrintDocumentViewer dv, C1PrintDocument pdIn, bool? addTitleSheet, string pageNumbers, bool? addEndMarker, string ph)
+            : this(dv, pdIn, addTitleSheet, pageNumbers, addEndMarker, ph, "screenplay")
         {
-            string format = "screenplay";
+        }
+
+        /// <summary>
+        /// Lays out the script with the settings of the named format. A format with a
+        /// FirstActIsTeaser setting is laid out in acts, as the three-camera layout is: each act
+        /// opens with its heading (TEASER for a teaser) and the next act start closes it with END
+        /// OF ACT and a new page.
+        /// </summary>
+        protected formatScreenplay(PrintDocumentViewer dv, C1PrintDocument pdIn, bool? addTitleSheet, string pageNumbers, bool? addEndMarker, string ph, string format)
+        {
             C1PrintDocument pd = pdIn;
 
             formatManager fm = new formatManager(format);
@@ -52,11 +62,29 @@ namespace QuasaNor
             // clear it so that "(CONT'D)" is only used for back-to-back dialogue.
             string lastCharacter = string.Empty;
 
+            bool inActs = scriptFormat.ContainsKey("FirstActIsTeaser");
+            int actNumber = inActs && bool.Parse(scriptFormat["FirstActIsTeaser"]) ? -1 : 0;
+            bool firstScene = true;
+
             foreach (ScenePart p in oc)
             {
                 switch (p.Type)
                 {
                     case "Scene Header":
+                        // The first scene always opens an act.
+                        if (inActs && (firstScene || p.ActStart == "Start of Act"))
+                        {
+                            if (!firstScene)
+                            {
+                                formatActLine(pd, "END OF " + actTitle(actNumber));
+                                RenderEmpty b = new RenderEmpty();
+                                b.BreakBefore = BreakEnum.Page;
+                                pd.RenderBlock(b);
+                            }
+                            actNumber++;
+                            formatActLine(pd, actTitle(actNumber));
+                        }
+                        firstScene = false;
                         formatSceneHeader(pd, p.Location, p.SceneHeader, p.TOD,
                             scriptFormat["fontName"], scriptFormat["fontSize"], scriptFormat["sceneHeaderLeftMargin"]);
                         lastCharacter = string.Empty;
@@ -86,10 +114,14 @@ namespace QuasaNor
             if (addEndMarker == true)
             {
                 formatBlank(pd);
+                if (inActs && !firstScene)
+                {
+                    formatActLine(pd, "END OF " + actTitle(actNumber));
+                }
                 RenderTable rt = new RenderTable();
                 rt.Cells[0, 0].Style.TextAlignHorz = AlignHorzEnum.Center;
                 rt.Cells[0, 0].Style.FontUnderline = true;
-                rt.Cells[0, 0].Text = "THE END";
+                rt.Cells[0, 0].Text = scriptFormat.ContainsKey("endMarker") ? scriptFormat["endMarker"] : "THE END";
                 // The empty second column, 0.5 in wide, offsets the centred text slightly to the
                 // left.
                 rt.Cells[0, 1].Text = "";
@@ -97,6 +129,27 @@ namespace QuasaNor
 
                 pd.RenderBlock(rt);
             }
+        }
+
+        /// <summary>
+        /// Act 0 is the teaser; act 2 is "ACT TWO".
+        /// </summary>
+        private string actTitle(int actNumber)
+        {
+            return actNumber == 0 ? "TEASER" : "ACT " + new numToWord(actNumber).word.ToUpper();
+        }
+
+        /// <summary>
+        /// A centred, underlined act heading or end-of-act line, followed by a blank line.
+        /// </summary>
+        private void formatActLine(C1.C1Preview.C1PrintDocument pd, string text)
+        {
+            RenderText rt = new RenderText(pd);
+            rt.Style.TextAlignHorz = AlignHorzEnum.Center;
+            rt.Style.FontUnderline = true;
+            rt.Text = text;
+            pd.RenderBlock(rt);
+            formatBlank(pd);
         }
 
         private void formatDialogue(C1.C1Preview.C1PrintDocument pd, string characterName, string dialog, string fontName,

@@ -17,8 +17,15 @@ namespace QuasaNor
     {
 
         public formatTapedDrama(PrintDocumentViewer dv, C1PrintDocument pd, bool? addTitleSheet, string pageNumbers, bool? addEndMarker, string ph)
+            : this(dv, pd, addTitleSheet, pageNumbers, addEndMarker, ph, "tapeddrama")
         {
-            string scriptType = "tapeddrama";
+        }
+
+        /// <summary>
+        /// Lays out the script with the settings of the format named by scriptType.
+        /// </summary>
+        protected formatTapedDrama(PrintDocumentViewer dv, C1PrintDocument pd, bool? addTitleSheet, string pageNumbers, bool? addEndMarker, string ph, string scriptType)
+        {
             formatManager formatManager = new formatManager(scriptType);
             Dictionary<string, string> formatSettings = formatManager.formatSettings;
             pd.PageLayout.PageSettings.LeftMargin = "0in";

@@ -217,17 +217,6 @@ namespace QuasaNor
             }
         }
 
-        private C1.C1Preview.RenderObject GenerateHeader(string pageNumbers, string ph)
-        {
-            RenderTable headerTable = new RenderTable();
-            headerTable.Height = new Unit("0.5in");
-            headerTable.Cells[0, 0].Style.TextAlignHorz = AlignHorzEnum.Left;
-            headerTable.Cells[0, 1].Style.TextAlignHorz = AlignHorzEnum.Right;
-            if (pageNumbers == "top") headerTable.Cells[0, 1].Text = "Page. [PageNo].";
-            headerTable.Cells[0, 0].Text = ph;
-            return headerTable;
-        }
-
         /// <summary>
         /// Prints one speech: the character name, then each parenthetical and dialogue pair as its
         /// own table. It moves to a new page with (MORE)/(CONT'D) when a pair would not fit.

@@ -1,0 +1,48 @@
+using System;
+
+namespace QuasaNor
+{
+    /// <summary>
+    /// The user's settings, read from and written to Properties.Settings.Default; Save keeps them
+    /// for the next session.
+    /// </summary>
+    class userSettings
+    {
+        Properties.Settings settings = Properties.Settings.Default;
+
+        public String BackupFolder
+        {
+            get { return settings.backupFolder; }
+            set { settings.backupFolder = value; }
+        }
+
+        public String LastSaveFolder
+        {
+            get { return settings.LastSaveFolder; }
+            set { settings.LastSaveFolder = value; }
+        }
+
+        public double LastLocation
+        {
+            get { return settings.LastLocation; }
+            set { settings.LastLocation = value; }
+        }
+
+        public String LastPaperSizeUsed
+        {
+            get { return settings.LastPaperSizeUsed; }
+            set { settings.LastPaperSizeUsed = value; }
+        }
+
+        public String LastFormatUsed
+        {
+            get { return settings.LastFormatUsed; }
+            set { settings.LastFormatUsed = value; }
+        }
+
+        public void Save()
+        {
+            settings.Save();
+        }
+    }
+}
