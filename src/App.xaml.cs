@@ -80,12 +80,13 @@ namespace QuasaNor
             if (rtfBox.Find(WordToReplace) >= 0)
             {
             int startChar = 0;
-            while (rtfBox.Find(WordToReplace, startChar, System.Windows.Forms.RichTextBoxFinds.MatchCase) >= 0)
+            System.Windows.Forms.RichTextBoxFinds options = System.Windows.Forms.RichTextBoxFinds.WholeWord | System.Windows.Forms.RichTextBoxFinds.MatchCase;
+            while (rtfBox.Find(WordToReplace, startChar, options) >= 0)
             {
-                // The WholeWord Find selects the match so the next line overwrites it. startChar
+                // The Find selects the match so the next line overwrites it. startChar
                 // then moves past it: a 3-letter word found at 10 gives 13, and the increment
                 // below gives 14.
-                startChar = (rtfBox.Find(WordToReplace, startChar, System.Windows.Forms.RichTextBoxFinds.WholeWord)) + WordToReplace.Length;
+                startChar = (rtfBox.Find(WordToReplace, startChar, options)) + WordToReplace.Length;
                 rtfBox.SelectedText = ReplacementWord;
                 startChar++;
                 // Find rejects a start position past the end of the text, so a match near the end

@@ -390,9 +390,8 @@ namespace QuasaNor
             locationList.Add("INT", "INT");
             locationList.Add("EXT", "EXT");
 
-            // Unlike the other lookup lists, titles are not cleared here, so titles from earlier
-            // scripts in the session stay in the list.
             Dictionary<string, string> titlesList = App.Titles;
+            titlesList.Clear();
             
             Dictionary<string, string> todList = App.TODs;
             todList.Clear();
@@ -851,20 +850,19 @@ namespace QuasaNor
 
             os5.Append("<data>");
 
-            // The progress bar is sized from the cast split count, because lines has not been
-            // re-split for the data yet. Progress only advances for non-empty data pieces.
+            // Progress only advances for non-empty data pieces.
             Application.Current.Properties["fileLoading"] = "true";            // set a flag to indicate load process
+
+                // get all the <sp  elements into an array
+
+            r = new Regex("<sp type=");          // split up the input
+            lines = r.Split(dat);
 
             int toDo = lines.GetLength(0);
             progBar progress = new progBar(0, toDo);
             progress.setValue(0);
 
             double doneSoFar = 0;
-
-                // get all the <sp  elements into an array
-
-            r = new Regex("<sp type=");          // split up the input
-            lines = r.Split(dat);
 
 
             foreach (String item in lines)              // iterate through the collection
@@ -1035,9 +1033,7 @@ namespace QuasaNor
                     if (saveFileDialog1.FileName != "")
                     {
                         fname = saveFileDialog1.FileName;
-                        // This stores the folder the dialog started in, not the folder the user
-                        // ended up choosing.
-                        sc.LastSaveFolder = saveFileDialog1.InitialDirectory;
+                        sc.LastSaveFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
 
                         sc.Save();
 
@@ -1828,9 +1824,6 @@ namespace QuasaNor
             {
                 selIndex++;
             }
-
-            // This always sets the full-find word, even for a quick find.
-            App.lastWordFound = targetString;
 
             lb.UpdateLayout();
 

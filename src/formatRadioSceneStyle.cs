@@ -156,8 +156,6 @@ namespace QuasaNor
                 Collection<RenderParagraph> fp  = new Collection<RenderParagraph>();
                 fp = rfText.formattedParagraph;
 
-                int pNum = 0;
-         
 
                 foreach (RenderParagraph p in fp)
                 {
@@ -189,8 +187,7 @@ namespace QuasaNor
                         }
                     }
 
-                            rt.Cells[pNum, 2].RenderObject = p;
-                            pNum++;                           
+                            rt.Cells[0, 2].RenderObject = p;
 
                             int beforeRenderPage = pd.CurrentPage.PageNo;
                             

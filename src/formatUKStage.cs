@@ -217,9 +217,9 @@ namespace QuasaNor
 
                         }
                      }
-                    // A line break and a blank line are placed ahead of the moved block.
+                    // A page break and a blank line are placed ahead of the moved block.
                     RenderEmpty renderEmpty = new RenderEmpty();
-                    renderEmpty.BreakAfter = C1.C1Preview.BreakEnum.Line;
+                    renderEmpty.BreakAfter = C1.C1Preview.BreakEnum.Page;
                     pd.RenderBlock(renderEmpty);
                     formatBlank(pd);
                     pd.RenderBlock(test);

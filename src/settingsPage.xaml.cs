@@ -466,6 +466,7 @@ namespace QuasaNor
                         }
                     }
 
+                    dialogArea.Cells[0, 1].RenderObject = singleDialog.stageDirection;
                     dialogArea.Cells[1, 1].RenderObject = singleDialog.dialog;
 
                     // format compiled block
@@ -497,7 +498,7 @@ namespace QuasaNor
 
                         characterNameArea.Cells[0, 1].Text = characterName; // remove the cont'd
                         // Looks at the last block in the body. If it is a table holding a table in
-                        // row 3, "(MORE)" is written into that table and this block gets
+                        // row 2, "(MORE)" is written into that table and this block gets
                         // "(CONT'D)".
                         var pagesInDoc = pd.Pages[pageNumberBeforeSplit - 1].Document.Body.Children;
                         var cellBeforeSplit = pagesInDoc[pagesInDoc.Count - 1];
@@ -505,7 +506,7 @@ namespace QuasaNor
                         if (cellBeforeSplit is C1.C1Preview.RenderTable)
                         {
                             C1.C1Preview.RenderTable renderTableBeforeSplit = (C1.C1Preview.RenderTable)cellBeforeSplit;
-                            var renderObjectBeforeSplit = renderTableBeforeSplit.Cells[3, 0].RenderObject;
+                            var renderObjectBeforeSplit = renderTableBeforeSplit.Cells[2, 0].RenderObject;
                             if (renderObjectBeforeSplit is C1.C1Preview.RenderTable)
                             {
                                 C1.C1Preview.RenderTable renderSameRowMore = (C1.C1Preview.RenderTable)renderObjectBeforeSplit;
@@ -557,7 +558,7 @@ namespace QuasaNor
             renderTransition.Style.FontSize = Int32.Parse(fontSize);
             renderTransition.Style.FontUnderline = true;
             renderTransition.Text = transition;
-            renderTransition.Style.TextAlignHorz = C1.C1Preview.AlignHorzEnum.Left;
+            renderTransition.Style.TextAlignHorz = alignHorzEnum;
             pd.RenderBlock(renderTransition);
 
             formatBlank(pd);
