@@ -40,6 +40,18 @@ namespace QuasaNor
             set { settings.LastFormatUsed = value; }
         }
 
+        public bool firstUse
+        {
+            get { return settings.firstUse; }
+            set { settings.firstUse = value; }
+        }
+
+        public double LastFontSize
+        {
+            get { return settings.LastFontSize; }
+            set { settings.LastFontSize = value; }
+        }
+
         public void Save()
         {
             settings.Save();
