@@ -15,7 +15,7 @@ namespace QuasaNor
         // The main collections of the data used throughout the run-time
         internal static ObservableCollection<ScenePart> CurrentScript = new ObservableCollection<ScenePart>();
         internal static ObservableCollection<CastMember> CastList = new ObservableCollection<CastMember>();
-        internal static Dictionary<String, String> Locations = new Dictionary<String, String>();
+        public static Dictionary<String, String> Locations = new Dictionary<String, String>();
         internal static Dictionary<String, String> TODs = new Dictionary<String, String>();
         internal static Dictionary<String, String> Transitions = new Dictionary<String, String>();
         internal static Dictionary<String, String> Titles = new Dictionary<String, String>();

@@ -1,7 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
 using Microsoft.Win32;
 
 namespace QuasaNor
@@ -19,6 +23,12 @@ namespace QuasaNor
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            userSettings settings = App.globalUserSettings;
+            App.FollowH = settings.followH;
+            App.FollowD = settings.followD;
+            App.FollowN = settings.followN;
+            App.FollowC = settings.followC;
+
             FileManager fm = new FileManager();
             if (App.mArg.Length > 0)
             {
@@ -29,7 +39,6 @@ namespace QuasaNor
                 fm.New();
             }
 
-            userSettings settings = App.globalUserSettings;
             if (settings.firstUse)
             {
                 balloon b = new balloon();
@@ -85,6 +94,165 @@ namespace QuasaNor
                 messageFlasher mf = new messageFlasher();
                 mf.Flash(backupName, btnBackup, 0, 30, "backup");
             }
+        }
+
+        // *****************************
+        //  Script editing
+        // *****************************
+
+        private void PartText_Loaded(object sender, RoutedEventArgs e)
+        {
+            RichTextBox rtb = (RichTextBox)sender;
+            ScenePart sp = (ScenePart)rtb.DataContext;
+            String xaml = sp.Type == "Dialog" ? sp.Dialog : sp.SceneDirection;
+            if (String.IsNullOrEmpty(xaml)) return;
+
+            TextRange tr = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
+            using (MemoryStream ms = new MemoryStream(Encoding.ASCII.GetBytes(xaml)))
+            {
+                tr.Load(ms, DataFormats.Xaml);
+            }
+        }
+
+        private void PartText_LostFocus(object sender, RoutedEventArgs e)
+        {
+            RichTextBox rtb = (RichTextBox)sender;
+            ScenePart sp = (ScenePart)rtb.DataContext;
+
+            TextRange tr = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
+            using (MemoryStream ms = new MemoryStream())
+            {
+                tr.Save(ms, DataFormats.Xaml);
+                String xaml = Encoding.Default.GetString(ms.ToArray());
+                if (sp.Type == "Dialog")
+                {
+                    sp.Dialog = xaml;
+                }
+                else
+                {
+                    sp.SceneDirection = xaml;
+                }
+            }
+        }
+
+        private void Part_GotKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        {
+            ((ListBoxItem)sender).IsSelected = true;
+        }
+
+        private void ActStart_Click(object sender, RoutedEventArgs e)
+        {
+            CheckBox chk = (CheckBox)sender;
+            ScenePart sp = (ScenePart)chk.DataContext;
+            sp.ActStart = chk.IsChecked == true ? "Start of Act" : "";
+        }
+
+        private void Add_Click(object sender, RoutedEventArgs e)
+        {
+            // the new part's type follows the type of the part it comes after
+            ScenePart previous = (ScenePart)lbScript.SelectedItem ?? App.CurrentScript.LastOrDefault();
+            String type = "Scene Header";
+            if (previous != null)
+            {
+                switch (previous.Type)
+                {
+                    case "Scene Header":
+                        type = App.FollowH;
+                        break;
+                    case "Dialog":
+                        type = App.FollowD;
+                        break;
+                    case "Stage Direction":
+                        type = App.FollowN;
+                        break;
+                    case "Transition":
+                        type = App.FollowC;
+                        break;
+                }
+            }
+            addPart(type);
+        }
+
+        private void PartType_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (cboPartType.SelectedItem == null) return;
+            addPart((String)cboPartType.SelectedItem);
+            cboPartType.SelectedIndex = -1;
+        }
+
+        /// <summary>
+        /// Inserts a part after the selected one, or at the end when none is selected.
+        /// </summary>
+        private void addPart(String type)
+        {
+            int index = lbScript.SelectedIndex == -1 ? App.CurrentScript.Count : lbScript.SelectedIndex + 1;
+            ScenePart sp = new ScenePart();
+            sp.Type = type;
+            App.CurrentScript.Insert(index, sp);
+
+            ChangeManager cm = new ChangeManager();
+            cm.addUndo("delete", index, sp);
+            scriptChanged();
+            lbScript.SelectedIndex = index;
+        }
+
+        private void Delete_Click(object sender, RoutedEventArgs e)
+        {
+            int index = lbScript.SelectedIndex;
+            if (index == -1) return;
+            ScenePart sp = App.CurrentScript[index];
+            App.CurrentScript.RemoveAt(index);
+
+            ChangeManager cm = new ChangeManager();
+            cm.addUndo("insert", index, sp);
+            scriptChanged();
+        }
+
+        private void Undo_Click(object sender, RoutedEventArgs e)
+        {
+            if (App.undoBuffer.Count == 0) return;
+            changeUnit cu = App.undoBuffer.Pop();
+            ChangeManager cm = new ChangeManager();
+            cm.addRedo(applyChange(cu), cu.Index, cu.ScenePart);
+        }
+
+        private void Redo_Click(object sender, RoutedEventArgs e)
+        {
+            if (App.redoBuffer.Count == 0) return;
+            changeUnit cu = App.redoBuffer.Pop();
+            ChangeManager cm = new ChangeManager();
+            cm.addUndo(applyChange(cu), cu.Index, cu.ScenePart);
+        }
+
+        /// <summary>
+        /// Applies an undo or redo record and returns the action that reverses it.
+        /// </summary>
+        private String applyChange(changeUnit cu)
+        {
+            String opposite;
+            if (cu.Action == "delete")
+            {
+                App.CurrentScript.RemoveAt(cu.Index);
+                opposite = "insert";
+            }
+            else
+            {
+                App.CurrentScript.Insert(cu.Index, cu.ScenePart);
+                opposite = "delete";
+            }
+            scriptChanged();
+            return opposite;
+        }
+
+        /// <summary>
+        /// After a part is added or removed the scenes are numbered again, and the script needs
+        /// saving.
+        /// </summary>
+        private void scriptChanged()
+        {
+            FileManager fm = new FileManager();
+            fm.renumberScenes();
+            App.currentFileGlobals.NeedsSave = true;
         }
     }
 }

@@ -52,6 +52,31 @@ namespace QuasaNor
             set { settings.LastFontSize = value; }
         }
 
+        public String followH
+        {
+            get { return settings.followH; }
+        }
+
+        public String followD
+        {
+            get { return settings.followD; }
+        }
+
+        public String followN
+        {
+            get { return settings.followN; }
+        }
+
+        public String followC
+        {
+            get { return settings.followC; }
+        }
+
+        public System.Collections.Specialized.StringCollection PredictList
+        {
+            get { return settings.PredictList; }
+        }
+
         public void Save()
         {
             settings.Save();
