@@ -254,5 +254,33 @@ namespace QuasaNor
             fm.renumberScenes();
             App.currentFileGlobals.NeedsSave = true;
         }
+
+        // *****************************
+        //  Find and replace
+        // *****************************
+
+        private void QuickFind_Click(object sender, RoutedEventArgs e)
+        {
+            FileManager fm = new FileManager();
+            fm.Find(lbScript, lbScroller, txtQuickFind, txtQuickFind.Text, true, true, true, true, true);
+        }
+
+        private void Find_Click(object sender, RoutedEventArgs e)
+        {
+            FileManager fm = new FileManager();
+            fm.Find(lbScript, lbScroller, txtFind, txtFind.Text,
+                chkFindSH.IsChecked == true, chkFindSD.IsChecked == true, chkFindD.IsChecked == true, chkFindT.IsChecked == true, false);
+        }
+
+        private void Replace_Click(object sender, RoutedEventArgs e)
+        {
+            FileManager fm = new FileManager();
+            fm.Replace(txtReplace.Text, txtFind.Text,
+                chkFindSH.IsChecked == true, chkFindSD.IsChecked == true, chkFindD.IsChecked == true, chkFindT.IsChecked == true,
+                chkMatchCase.IsChecked == true, chkWholeWords.IsChecked == true);
+            fm.ChangeCastName(txtReplace.Text, txtFind.Text);
+            // the parts' text boxes are loaded again from the replaced text
+            lbScript.Items.Refresh();
+        }
     }
 }
