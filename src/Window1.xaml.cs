@@ -282,5 +282,47 @@ namespace QuasaNor
             // the parts' text boxes are loaded again from the replaced text
             lbScript.Items.Refresh();
         }
+
+        // *****************************
+        //  Print previews
+        // *****************************
+
+        private void PreviewScript_Click(object sender, RoutedEventArgs e)
+        {
+            printPreview pp = new printPreview();
+            pp.Preview((String)cboLayout.SelectedValue, (String)cboPaper.SelectedValue, dvPreview);
+        }
+
+        private void PreviewOutline_Click(object sender, RoutedEventArgs e)
+        {
+            PrintOutline po = new PrintOutline();
+            po.Preview((String)cboPaper.SelectedValue, layoutFont(), dvPreview);
+        }
+
+        private void PreviewTreatment_Click(object sender, RoutedEventArgs e)
+        {
+            PrintTreatment pt = new PrintTreatment();
+            pt.Preview((String)cboPaper.SelectedValue, layoutFont(), dvPreview, rtbTreatment, App.MetaData.ScriptTitle);
+        }
+
+        private void PreviewCharacters_Click(object sender, RoutedEventArgs e)
+        {
+            printCharacterList pc = new printCharacterList();
+            pc.Preview((String)cboPaper.SelectedValue, layoutFont(), dvPreview);
+        }
+
+        /// <summary>
+        /// The font of the chosen layout; formatManager names the layouts in lower case.
+        /// </summary>
+        private String layoutFont()
+        {
+            formatManager fm = new formatManager(((String)cboLayout.SelectedValue).ToLower());
+            return fm.formatSettings["fontName"];
+        }
+
+        private void ClosePreview_Click(object sender, RoutedEventArgs e)
+        {
+            PreviewCanvas.Visibility = Visibility.Hidden;
+        }
     }
 }
