@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Microsoft.Win32;
+using WeCantSpell.Hunspell;
 
 namespace QuasaNor
 {
@@ -323,6 +326,102 @@ namespace QuasaNor
         private void ClosePreview_Click(object sender, RoutedEventArgs e)
         {
             PreviewCanvas.Visibility = Visibility.Hidden;
+        }
+
+        // *****************************
+        //  Spelling
+        // *****************************
+
+        static readonly Regex wordPattern = new Regex(@"\p{L}+('\p{L}+)*");
+
+        // the state of one check: the dictionary, the words to pass over, and the writer's own word list
+        WordList dictionary;
+        HashSet<String> ignoredWords;
+        String ownWordsFile;
+
+        /// <summary>
+        /// Checks every stage direction and dialog of the script, then the treatment.
+        /// </summary>
+        private void Spelling_Click(object sender, RoutedEventArgs e)
+        {
+            userSettings settings = App.globalUserSettings;
+            String dictionaryName = settings.dictionary.Replace('-', '_');
+            String dictionaryFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dictionaryName);
+            if (!File.Exists(dictionaryFile + ".aff") || !File.Exists(dictionaryFile + ".dic"))
+            {
+                MessageBox.Show("The " + settings.dictionary + " dictionary (" + dictionaryName + ".aff and " + dictionaryName
+                    + ".dic) is not in the program's folder, so the spelling cannot be checked.");
+                return;
+            }
+            dictionary = WordList.CreateFromFiles(dictionaryFile + ".dic", dictionaryFile + ".aff");
+            ownWordsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuasaNor", "words.txt");
+            ignoredWords = new HashSet<String>(File.Exists(ownWordsFile) ? File.ReadAllLines(ownWordsFile) : new String[0]);
+
+            XAMLToText xt = new XAMLToText();
+            bool goOn = true;
+            foreach (ScenePart sp in App.CurrentScript)
+            {
+                if (goOn && sp.Type == "Stage Direction")
+                {
+                    goOn = checkSpelling(() => sp.SceneDirection, x => sp.SceneDirection = x, () => xt.convert(sp.SceneDirection), null);
+                }
+                if (goOn && sp.Type == "Dialog")
+                {
+                    goOn = checkSpelling(() => sp.Dialog, x => sp.Dialog = x, () => xt.convert(sp.Dialog), null);
+                }
+            }
+            if (goOn)
+            {
+                checkSpelling(() => rtbTreatment.Html, x => rtbTreatment.Html = x, () => rtbTreatment.Text, "treatment");
+            }
+            // the parts' text boxes are loaded again from the changed text
+            lbScript.Items.Refresh();
+        }
+
+        /// <summary>
+        /// Offers each unknown word of one text to the writer. Returns false when the writer closes
+        /// the dialog without a choice, which ends the check.
+        /// </summary>
+        private bool checkSpelling(Func<String> getXaml, Action<String> setXaml, Func<String> getText, String doctype)
+        {
+            String text = getText();
+            Match word = wordPattern.Match(text);
+            while (word.Success)
+            {
+                if (!ignoredWords.Contains(word.Value) && !dictionary.Check(word.Value))
+                {
+                    SpellDialog sd = new SpellDialog();
+                    sd.Owner = this;
+                    sd.ErrorStart = word.Index;
+                    sd.ErrorLength = word.Length;
+                    sd.ContainingText = text;
+                    sd.ErrorWord = word.Value;
+                    sd.ListOfSuggestions = dictionary.Suggest(word.Value).ToArray();
+                    sd.ContainingXaml = getXaml();
+                    sd.doctype = doctype;
+                    if (sd.ShowDialog() != true) return false;
+
+                    switch (sd.actionTaken)
+                    {
+                        case "change":
+                            setXaml(sd.newXaml);
+                            text = getText();
+                            // go on after the word put in its place
+                            word = wordPattern.Match(text, Math.Min(word.Index + sd.changeTo.Text.Length, text.Length));
+                            continue;
+                        case "ignoreAll":
+                            ignoredWords.Add(word.Value);
+                            break;
+                        case "add":
+                            ignoredWords.Add(word.Value);
+                            Directory.CreateDirectory(Path.GetDirectoryName(ownWordsFile));
+                            File.AppendAllText(ownWordsFile, word.Value + Environment.NewLine);
+                            break;
+                    }
+                }
+                word = word.NextMatch();
+            }
+            return true;
         }
     }
 }

@@ -72,6 +72,11 @@ namespace QuasaNor
             get { return settings.followC; }
         }
 
+        public String dictionary
+        {
+            get { return settings.dictionary; }
+        }
+
         public System.Collections.Specialized.StringCollection PredictList
         {
             get { return settings.PredictList; }
