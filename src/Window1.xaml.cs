@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Media;
 using Microsoft.Win32;
 using WeCantSpell.Hunspell;
 
@@ -138,7 +139,7 @@ namespace QuasaNor
             }
         }
 
-        private void Part_GotKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
+        private void Item_GotKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
         {
             ((ListBoxItem)sender).IsSelected = true;
         }
@@ -422,6 +423,71 @@ namespace QuasaNor
                 word = word.NextMatch();
             }
             return true;
+        }
+
+        // *****************************
+        //  Cast and notes
+        // *****************************
+
+        private void AddCastMember_Click(object sender, RoutedEventArgs e)
+        {
+            App.CastList.Add(new CastMember());
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        private void ClearCast_Click(object sender, RoutedEventArgs e)
+        {
+            CastList cl = new CastList();
+            cl.Clear();
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        private void AddPlotNote_Click(object sender, RoutedEventArgs e)
+        {
+            PlotNote pn = new PlotNote();
+            pn.BackGroundColor = Brushes.White;
+            App.PlotNotes.Add(pn);
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        private void DeletePlotNote_Click(object sender, RoutedEventArgs e)
+        {
+            if (lbPlotNotes.SelectedItem == null) return;
+            App.PlotNotes.Remove((PlotNote)lbPlotNotes.SelectedItem);
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        private void AddFreeNote_Click(object sender, RoutedEventArgs e)
+        {
+            FreeNote fn = new FreeNote();
+            fn.BackGroundColor = Brushes.AntiqueWhite;
+            App.FreeNotes.Add(fn);
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        private void DeleteFreeNote_Click(object sender, RoutedEventArgs e)
+        {
+            if (lbFreeNotes.SelectedItem == null) return;
+            App.FreeNotes.Remove((FreeNote)lbFreeNotes.SelectedItem);
+            App.currentFileGlobals.NeedsSave = true;
+        }
+
+        /// <summary>
+        /// Reads free notes from a text file of &lt;note&gt; entries, in place of the current ones.
+        /// </summary>
+        private void ImportNotes_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog dlg = new OpenFileDialog();
+            dlg.Filter = "Text files (*.txt)|*.txt|All files (*.*)|*.*";
+            if (dlg.ShowDialog() != true) return;
+
+            FreeNoteManager fnm = new FreeNoteManager();
+            if (fnm.Load(File.ReadAllText(dlg.FileName)) == "No Notes")
+            {
+                messageFlasher mf = new messageFlasher();
+                mf.Flash("No Notes", btnImportNotes, 0, 30, "normal");
+            }
+            App.currentFileGlobals.NeedsSave = true;
         }
     }
 }

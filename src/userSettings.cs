@@ -72,6 +72,11 @@ namespace QuasaNor
             get { return settings.followC; }
         }
 
+        public double castCardHeight
+        {
+            get { return settings.castCardHeight; }
+        }
+
         public String dictionary
         {
             get { return settings.dictionary; }
