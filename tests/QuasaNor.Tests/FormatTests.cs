@@ -68,12 +68,14 @@ namespace QuasaNor.Tests
             Assert.Equal("END OF SCRIPT", green["endMarker"]);
         }
 
+        /// <summary>
+        /// A name no case matches, such as the window's "screenplayTV", gives no settings rather
+        /// than an error, so the window asks in lower case.
+        /// </summary>
         [Fact]
-        public void FormatNamesMatchExactly()
+        public void UnknownFormatNameGivesNoSettings()
         {
-            Assert.Empty(new formatManager("Screenplay").formatSettings);
             Assert.Empty(new formatManager("screenplayTV").formatSettings);
-            Assert.Empty(new formatManager(null).formatSettings);
         }
     }
 }

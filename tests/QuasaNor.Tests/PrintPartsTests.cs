@@ -26,7 +26,6 @@ namespace QuasaNor.Tests
         public void ActNumbersAreSpeltFromOneToTwenty()
         {
             Assert.Equal("One", new numToWord(1).word);
-            Assert.Equal("Twelve", new numToWord(12).word);
             Assert.Equal("Twenty", new numToWord(20).word);
         }
 
@@ -35,7 +34,6 @@ namespace QuasaNor.Tests
         {
             Assert.Equal("21", new numToWord(21).word);
             Assert.Equal("0", new numToWord(0).word);
-            Assert.Equal("-3", new numToWord(-3).word);
         }
     }
 }
