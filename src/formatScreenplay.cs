@@ -17,8 +17,8 @@ namespace QuasaNor
         /// <summary>
         /// Lays out the script with the settings of the named format. A format with a
         /// FirstActIsTeaser setting is laid out in acts, as the three-camera layout is: each act
-        /// opens with its heading (TEASER for a teaser) and the next act start closes it with END
-        /// OF ACT and a new page.
+        /// opens with its heading (TEASER for a teaser, which holds one scene) and the next act
+        /// start closes it with END OF ACT, or END OF TEASER, and a new page.
         /// </summary>
         protected formatScreenplay(PrintDocumentViewer dv, C1PrintDocument pdIn, bool? addTitleSheet, string pageNumbers, bool? addEndMarker, string ph, string format)
         {
@@ -71,8 +71,8 @@ namespace QuasaNor
                 switch (p.Type)
                 {
                     case "Scene Header":
-                        // The first scene always opens an act.
-                        if (inActs && (firstScene || p.ActStart == "Start of Act"))
+                        // The first scene always opens an act, and a teaser (act 0) holds one scene.
+                        if (inActs && (firstScene || actNumber == 0 || p.ActStart == "Start of Act"))
                         {
                             if (!firstScene)
                             {
