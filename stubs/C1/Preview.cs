@@ -15,7 +15,7 @@ namespace C1.C1Preview
 
     public enum BreakEnum { None, Line, Page }
 
-    public enum SplitBehaviorEnum { Never, SplitIfNeeded, SplitIfLarge }
+    public enum SplitBehaviorEnum { SplitIfNeeded, SplitIfLarge }
 
     public enum TableSizingModeEnum { Auto, Fixed, Share }
 
@@ -53,14 +53,11 @@ namespace C1.C1Preview
 
     public struct SizeD
     {
-        public SizeD(double width, double height)
+        public SizeD(double height)
             : this()
         {
-            Width = width;
             Height = height;
         }
-
-        public double Width { get; private set; }
 
         public double Height { get; private set; }
     }
@@ -144,11 +141,11 @@ namespace C1.C1Preview
         internal C1PrintDocument Document { get; set; }
 
         /// <summary>
-        /// The size in 1/300 inch at the given width; the object must be in a document's body first.
+        /// The height in 1/300 inch at the given width; the object must be in a document's body first.
         /// </summary>
         public SizeD CalcSize(Unit width, Unit height)
         {
-            return new SizeD(width.Value * 300, Measure(width.Value, Document.Style) * 300);
+            return new SizeD(Measure(width.Value, Document.Style) * 300);
         }
 
         /// <summary>

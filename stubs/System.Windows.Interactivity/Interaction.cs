@@ -8,7 +8,6 @@ namespace System.Windows.Interactivity
     public abstract class Behavior
     {
         internal abstract void Attach(DependencyObject associatedObject);
-        internal abstract void Detach();
     }
 
     public abstract class Behavior<T> : Behavior where T : DependencyObject
@@ -17,18 +16,13 @@ namespace System.Windows.Interactivity
 
         protected virtual void OnAttached() { }
 
+        // Behaviours stay attached for the element's life here, so nothing calls this.
         protected virtual void OnDetaching() { }
 
         internal override void Attach(DependencyObject associatedObject)
         {
             AssociatedObject = (T)associatedObject;
             OnAttached();
-        }
-
-        internal override void Detach()
-        {
-            OnDetaching();
-            AssociatedObject = null;
         }
     }
 
@@ -45,12 +39,6 @@ namespace System.Windows.Interactivity
         {
             base.InsertItem(index, item);
             item.Attach(owner);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].Detach();
-            base.RemoveItem(index);
         }
     }
 
