@@ -51,8 +51,8 @@ namespace QuasaNor
             pd.PageLayout.PageSettings.BottomMargin = "0.5in";
             pd.Style.FontName = fName;
             pd.Style.FontSize = 12;
-            pd.StartDoc();         
             pd.AllowNonReflowableDocs = true;
+            pd.StartDoc();         
 
             // The header reads ScriptTitle, so App.MetaData must be set before previewing.
             ScriptMetaData md = App.MetaData;

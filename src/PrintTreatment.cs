@@ -54,11 +54,11 @@ namespace QuasaNor
             pd.Style.FontSize = 12;
 
 
-            // The page header and body must be added between StartDoc and EndDoc.
-            pd.StartDoc();
-
             // allow expansion of the C1Document in the preview
             pd.AllowNonReflowableDocs = true;
+
+            // The page header and body must be added between StartDoc and EndDoc.
+            pd.StartDoc();
 
             // Do the header
             HeaderFooter hf = new HeaderFooter();

@@ -45,9 +45,9 @@ namespace QuasaNor
            pd.Style.FontSize = int.Parse(myFormats["fontSize"]);
 
             // Page layout and style are set before StartDoc, and every block is rendered after it.
-            pd.StartDoc();
-
             pd.AllowNonReflowableDocs = true;
+
+            pd.StartDoc();
 
             HeaderFooter hf = new HeaderFooter();
 

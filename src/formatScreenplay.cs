@@ -37,8 +37,8 @@ namespace QuasaNor
             pd.Style.FontSize = (float)int.Parse(scriptFormat["fontSize"]);
             // The font is set before StartDoc so that it applies to every block rendered
             // afterwards.
-            pd.StartDoc();
             pd.AllowNonReflowableDocs = true;
+            pd.StartDoc();
 
             HeaderFooter hf = new HeaderFooter();
             pd.PageLayout.PageHeader = hf.GenerateHeader(pageNumbers, ph);

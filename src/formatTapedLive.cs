@@ -43,8 +43,8 @@ namespace QuasaNor
             pd.Style.FontName = vals["fontName"];
             pd.Style.FontSize = Int32.Parse(vals["fontSize"]);
             // Started here because every block below is added with RenderBlock.
-            pd.StartDoc();
             pd.AllowNonReflowableDocs = true;
+            pd.StartDoc();
             HeaderFooter hf = new HeaderFooter();
             pd.PageLayout.PageHeader = hf.GenerateHeader(pageNumbers, ph);
             pd.PageLayout.PageFooter = hf.GenerateFooter(pageNumbers);

@@ -32,8 +32,8 @@ namespace QuasaNor
             pd.PageLayout.PageSettings.BottomMargin = "0.5in";
             pd.Style.FontName = formatSettings["fontName"];
             pd.Style.FontSize = int.Parse(formatSettings["fontSize"]);
-            pd.StartDoc();         
             pd.AllowNonReflowableDocs = true;
+            pd.StartDoc();         
             HeaderFooter headerFooter = new HeaderFooter();         
             pd.PageLayout.PageHeader = headerFooter.GenerateHeader(pageNumbers, ph);
             pd.PageLayout.PageFooter = headerFooter.GenerateFooter(pageNumbers);         

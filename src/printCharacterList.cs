@@ -45,9 +45,8 @@ namespace QuasaNor
 			
 			pd.Style.FontName=fName ;
 			pd.Style.FontSize=12 ;
-			pd.StartDoc() ;
-			// This is set after StartDoc, whereas the sitcom formatter sets it before StartDoc.
 			pd.AllowNonReflowableDocs=true;
+			pd.StartDoc() ;
             RenderTable rtTitle = new RenderTable();
 			rtTitle.Cells[0,0].Style.TextAlignHorz=AlignHorzEnum.Center;
 			rtTitle.Cells[0,0].Style.FontUnderline=true;

@@ -56,8 +56,8 @@ namespace QuasaNor
             pd.Style.FontSize = Int32.Parse(formatSettings["fontSize"]);
             // StartDoc must come before any RenderBlock call; everything below appends to this
             // document.
-            pd.StartDoc();
             pd.AllowNonReflowableDocs = true;
+            pd.StartDoc();
 
             // render header and footer | pg numbers if requested
             HeaderFooter hf = new HeaderFooter();

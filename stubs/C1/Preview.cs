@@ -557,8 +557,12 @@ namespace C1.C1Preview
             }
         }
 
+        /// <summary>
+        /// A document built block by block with RenderBlock must be allowed before it is started.
+        /// </summary>
         public void StartDoc()
         {
+            if (!AllowNonReflowableDocs) throw new InvalidOperationException("AllowNonReflowableDocs must be set before StartDoc.");
             pages.Clear();
             body.Children.Clear();
             pages.Add(new Page(this, 1, 1));
