@@ -200,15 +200,14 @@ namespace QuasaNor
                             // 500-high table gives 2.17.
                             double availableLines = (double)bodyHeight/ 300;
                               // Added to the body so CalcSize can measure it at the body width
-                              // between margins.
+                              // between margins, then taken out so RenderBlock places it once.
                               pd.Body.Children.Add(rt);
                               SizeD size = rt.CalcSize(new Unit(bodyWidth, ps.Width.Units), Unit.Auto);
+                              pd.Body.Children.Remove(rt);
                             double addedObjectHeight= (double)size.Height/ 300;
 
                             if (addedObjectHeight + .5 > availableLines)
                             {
-                                pd.Body.Children.Remove(rt);
-
                                 // After the break, "(CONT'D)" returns only when the last body
                                 // block before it is a table.
                                 rt.Cells[0, 1].Text = characterName + ":";

@@ -251,9 +251,10 @@ namespace QuasaNor
                 double freeHeightInch = (double)freeHeight / (double)300;
 
                 // The table has to be in the body before CalcSize can measure it against the page
-                // width. It is removed again if it will not fit.
+                // width. It is taken out again so that RenderBlock places it once.
                 pd.Body.Children.Add(rtFormat);
                 SizeD sd = rtFormat.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
+                pd.Body.Children.Remove(rtFormat);
                 double objHeight = sd.Height / (double)300;
 
                 // The 0.5 in added to the block's height is a margin. If the block would not fit
@@ -261,7 +262,6 @@ namespace QuasaNor
                 // For example, a 2.4 in block with 2.8 in free gives 2.9 > 2.8, so it breaks.
                 if ((double)objHeight + 0.5 > freeHeightInch)
                 {
-                    pd.Body.Children.Remove(rtFormat);
                     // This resets the name to plain, so "(CONT'D)" appears only when the earlier
                     // block really was dialogue.
                     rtCharacter.Cells[0, 1].Text = characterName;

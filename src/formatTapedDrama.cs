@@ -133,14 +133,14 @@ namespace QuasaNor
             double availableInches = availableHeight / 300;
             pd.Body.Children.Add(test);
             SizeD neededSize = test.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
+            // Out of the body again, so that RenderBlock places it once.
+            pd.Body.Children.Remove(test);
             double neededHeight = neededSize.Height;
             double neededInches = neededHeight / 300;
             // If the speech does not fit, a page break is inserted and the whole speech moves to
             // the next page rather than splitting here.
             if ((neededInches + .5) > availableInches)
             {
-                pd.Body.Children.Remove(test);
-            
                 RenderEmpty renderEmpty = new RenderEmpty();
                 renderEmpty.BreakBefore = C1.C1Preview.BreakEnum.Page;
                 pd.RenderBlock(renderEmpty);

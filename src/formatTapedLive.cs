@@ -329,6 +329,8 @@ namespace QuasaNor
 
                 // see how big it is
                 SizeD esz = rt.CalcSize(new Unit(pageWidth, pageSettings.Width.Units), Unit.Auto);//Width == pw - ml - mr, Height == Auto
+                // take it off again, so that RenderBlock places it once
+                pd.Body.Children.Remove(rt);
                 // This is the height of rt laid out at the usable width. Half an inch is kept
                 // free: a 3.8 in part with 4.2 in left moves to the next page, since 4.3 > 4.2.
                 Double sH = esz.Height;
@@ -340,8 +342,6 @@ namespace QuasaNor
                 if ((sceneHeightInches + 0.5) > pageHeightInches)
 
                 {
-                    // remove the object because it doesn't fit
-                    pd.Body.Children.Remove(rt);
                     // On a new page the name is always repeated, plain unless (MORE) can be placed
                     // on the previous block.
                     rt0.Cells[0, 1].Text = characterName;

@@ -143,14 +143,15 @@ namespace QuasaNor
             // Dialog needs to be added to see how big it is - this is the only way to do it with
             // current C1PrintDocument version
             pd.Body.Children.Add(rtDialogue);
-            // The table has to be in the body before CalcSize can measure it.
+            // The table has to be in the body before CalcSize can measure it, and out of it again
+            // before RenderBlock places it.
             SizeD dialogSize = rtDialogue.CalcSize(new C1.C1Preview.Unit(width, ps.Width.Units), C1.C1Preview.Unit.Auto);
+            pd.Body.Children.Remove(rtDialogue);
                 double blockSize =  dialogSize.Height / 300d;
            
                  // if we take up more than a page, then we render before the block flow footer                   
              if(blockSize + 0.5 > pageHeight)
             {
-                pd.Body.Children.Remove(rtDialogue);
                 RenderEmpty re = new RenderEmpty();
                 re.BreakBefore = BreakEnum.Page;
                 pd.RenderBlock(re);

@@ -189,16 +189,16 @@ namespace QuasaNor
                 // Flow heights are treated as 1/300-inch units. For example, 2400 means 8 inches.
                 double availableInches = availableHeight / 300;
                 // The table is added to the body only so CalcSize can measure it with the document
-                // styles. It is removed again before re-rendering when it does not fit.
+                // styles. It is removed again before RenderBlock places it.
                 pd.Body.Children.Add(test);
                 SizeD neededSize = test.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
+                pd.Body.Children.Remove(test);
                 double neededHeight = neededSize.Height;
                 double neededInches = neededHeight / 300;
                 // Keeps a 0.5 inch reserve. If a block needs 1.2in and 1.6in is available, then
                 // 1.7 > 1.6 and the block moves down.
                 if((neededInches + .5) > availableInches)
                 {
-                    pd.Body.Children.Remove(test);
                     // A moved paragraph always shows the speaker name, even when the same
                     // character continues.
                     test.Cells[0, 1].Text = characterName + ":";

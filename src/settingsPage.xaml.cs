@@ -483,19 +483,18 @@ namespace QuasaNor
                     availableSpace = availableSpace / 300; // this approximates a 0.5" flat buffer at bottom
 
                      // The block is added to the body before CalcSize so it is measured in the
-                     // document. If it does not fit, it is taken out again.
+                     // document, and taken out again so that RenderBlock places it once.
                      pd.Body.Children.Add(textContainer);
 
                      var sizeDocument = textContainer.CalcSize(new C1.C1Preview.Unit(textWidth, pageSettings.Width.Units), C1.C1Preview.Unit.Auto);
+                     pd.Body.Children.Remove(textContainer);
                     var result = (double)(sizeDocument.Height) / 300;
 
                     // The 0.5 is a spare margin added to the measured height before comparing it
                     // with the space left.
                     if ( result + 0.5 > availableSpace)
                     {
-                        // if it will, take it off, write charactername (cont'd), write (more)
-                        pd.Body.Children.Remove(textContainer);
-
+                        // if it will, write charactername (cont'd), write (more)
                         characterNameArea.Cells[0, 1].Text = characterName; // remove the cont'd
                         // Looks at the last block in the body. If it is a table holding a table in
                         // row 2, "(MORE)" is written into that table and this block gets

@@ -578,9 +578,7 @@ namespace C1.C1Preview
         /// </summary>
         public void RenderBlock(RenderObject ro)
         {
-            // a block measured just before is already the last child
-            int count = body.Children.Count;
-            if (count == 0 || body.Children[count - 1] != ro) body.Children.Add(ro);
+            body.Children.Add(ro);
             if (ro.BreakBefore == BreakEnum.Page && !CurrentPage.IsEmpty) NewPage();
             double height = ro.Measure(BodyWidth, style);
             if (height * 300 > AvailableBlockFlowHeight && !CurrentPage.IsEmpty) NewPage();
