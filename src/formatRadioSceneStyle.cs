@@ -247,7 +247,7 @@ namespace QuasaNor
 
         /// <summary>
         /// Starts with a blank line and appends a colon when missing, e.g. "CUT TO" prints "CUT
-        /// TO:"; transition must not be null, and leftMargin must include its unit.
+        /// TO:"; transition must not be null, and leftMargin is in inches.
         /// </summary>
         private void formatTransition(C1.C1Preview.C1PrintDocument pd, string transition, string fontName, string fontSize, string leftMargin, C1.C1Preview.AlignHorzEnum alignHorzEnum)
         {
@@ -265,7 +265,7 @@ namespace QuasaNor
 
             RenderTable rt = new RenderTable();
 
-            rt.Cols[0].Width = leftMargin;
+            rt.Cols[0].Width = leftMargin + "in";
 
             rt.Cells[0, 1].Text = transition;
 
@@ -291,7 +291,7 @@ namespace QuasaNor
             rt.Style.FontBold = false;
 
 
-            rt.Cols[0].Width = leftMargin;
+            rt.Cols[0].Width = leftMargin + "in";
 
             rt.Cells[0, 1].Text = scnNum1;
             // Keeps the heading off the page foot: at 1.5 units or less left, e.g. 450 / 300, it

@@ -163,7 +163,7 @@ namespace QuasaNor
                 transition = transition + ":";
             }
             RenderTable test = new RenderTable();
-            test.Cols[0].Width = leftMargin;
+            test.Cols[0].Width = leftMargin + "in";
             test.Cells[0, 1].Text = transition;
             pd.RenderBlock(test);
         }

@@ -386,9 +386,7 @@ namespace QuasaNor
         private void formatTransition(C1PrintDocument pd, string transition, string fontName, string fontSize, string leftMargin, AlignHorzEnum alignHorzEnum)
         {
             RenderTable transitionTable = new RenderTable(pd);
-            // Unlike the dialogue and stage direction margins, this value gets no "in" suffix, so
-            // the setting must carry its own unit.
-            transitionTable.Cols[0].Width = new Unit(leftMargin);
+            transitionTable.Cols[0].Width = new Unit(leftMargin + "in");
 
             transitionTable.Cells[0, 1].Text = transition;
             // Alignment is set on the whole table, covering the text in column 1.
@@ -405,7 +403,7 @@ namespace QuasaNor
             ACTTable.Style.FontSize = Int32.Parse(fontSize);
             ACTTable.Style.FontUnderline = true;
 
-            ACTTable.Cols[0].Width = new Unit(leftMargin);
+            ACTTable.Cols[0].Width = new Unit(leftMargin + "in");
             ACTTable.Cells[0, 1].Text = fullHeading;
             pd.RenderBlock(ACTTable);
             formatBlank(pd);

@@ -171,9 +171,7 @@ namespace QuasaNor
             if (!transition.EndsWith(":")) transition = transition + ":";
             
         RenderTable transitionRt = new RenderTable();
-        // No "in" unit is appended here, unlike in the dialogue and stage direction code, so the
-        // setting is used as it stands.
-        transitionRt.Cols[0].Width=leftMargin ;
+        transitionRt.Cols[0].Width=leftMargin + "in" ;
         transitionRt.Cells[0,1].Text=transition ;
         pd.RenderBlock(transitionRt);
 	
@@ -186,7 +184,7 @@ namespace QuasaNor
             RenderTable sceneHeaderRt = new RenderTable(pd);
             sceneHeaderRt.Style.FontUnderline = true;
             sceneHeaderRt.Style.FontBold = true;
-            sceneHeaderRt.Cols[0].Width = leftMargin;
+            sceneHeaderRt.Cols[0].Width = leftMargin + "in";
             sceneHeaderRt.Cells[0, 1].Text = s;
 
             // Every scene after the first starts on a new page.
