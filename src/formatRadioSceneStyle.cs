@@ -93,6 +93,7 @@ namespace QuasaNor
                     case "Scene Header":
                         currentScene++;
                         formatSceneHeader(pd, sp.Location, sp.SceneHeader, sp.TOD, myFormats["fontName"], myFormats["fontSize"], myFormats["sceneHeaderLeftMargin"],sp.ActStart, currentScene  );
+                        lastCharacter = string.Empty;
                         break;
                     case "Stage Direction":
                         string StageDirection = sp.SceneDirection;
@@ -103,12 +104,14 @@ namespace QuasaNor
                         break;
                     case "Dialog":
                         formatDialogue(pd, sp.CharacterName, sp.Dialog, myFormats["fontName"], myFormats["fontSize"], myFormats["characterNameLeftMargin"], myFormats["dialogLeftMargin"], myFormats["dialogPageBreaking"], lastCharacter);
+                        lastCharacter = sp.CharacterName;
 
 
                       
                         break;
                     case "Transition":
                         formatTransition(pd, sp.Transition, myFormats["fontName"], myFormats["fontSize"], myFormats["transitionLeftMargin"], AlignHorzEnum.Left);
+                        lastCharacter = string.Empty;
 
 
                         break;

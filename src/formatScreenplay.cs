@@ -276,7 +276,7 @@ namespace QuasaNor
                         if (ro2 is RenderTable)
                         {
                             RenderTable rt2 = (RenderTable)ro2;
-                            rt2.Cells[3, 1].Text = "(MORE)";
+                            rt2.Cells[0, 1].Text = "(MORE)";
                             rtCharacter.Cells[0, 1].Text = characterName + " (CONT'D)";
                         }
                     }

@@ -177,6 +177,7 @@ namespace QuasaNor
                         formatTransition(pd, "FADE IN:", vals["fontName"], vals["fontSize"], vals["transitionLeftMargin"], AlignHorzEnum.Left);
 
                         formatSceneHeader(pd, sp.Location, sp.SceneHeader, sp.TOD, vals["fontName"], vals["fontSize"], vals["sceneHeaderLeftMargin"], actNumber, sceneNumber);
+                        lastCharacter = String.Empty;
                         // Any rendered scene means the next act start closes the current act
                         // first. The last act gets no END OF ACT line, only the optional end
                         // marker.
@@ -185,6 +186,7 @@ namespace QuasaNor
                         break;
                     case "Dialog":
                         formatDialogue(pd, sp.CharacterName, sp.Dialog, vals["fontName"], vals["fontSize"], vals["characterNameLeftMargin"], vals["parentheticalLeftMargin"], vals["parentheticalRightMargin"], vals["dialogLeftMargin"], vals["dialogRightMargin"], vals["dialogPageBreaking"], lastCharacter);
+                        lastCharacter = sp.CharacterName;
                         break;
                     case "Stage Direction":
                         String sceneDirection = sp.SceneDirection;
@@ -195,6 +197,7 @@ namespace QuasaNor
                     case "Transition":
                         formatBlank(pd);
                         formatTransition(pd, sp.Transition, vals["fontName"], vals["fontSize"], vals["transitionLeftMargin"], AlignHorzEnum.Right);
+                        lastCharacter = String.Empty;
                         break;
 
                 }
@@ -356,7 +359,7 @@ namespace QuasaNor
                         if (baby is RenderTable)
                         {
                             RenderTable nestedTable = (RenderTable)baby;
-                            nestedTable.Cells[3, 1].Text = "(MORE)";
+                            nestedTable.Cells[0, 1].Text = "(MORE)";
                             rt0.Cells[0, 1].Text = characterName + " (CONT'D)";
                         }
                     }

@@ -212,11 +212,13 @@ namespace QuasaNor
                                 formatSceneHeader(pd, p.Location, p.SceneHeader, p.TOD, formatSettings["fontName"], formatSettings["fontSize"], formatSettings["sceneHeaderLeftMargin"], charactersInCurrentScene, actNumber, sceneForAct);
                             }
 
+                            lastCharacter = String.Empty;
                             break;
 
                         case "Transition":
                             formatBlank(pd);
                             formatTransition(pd, p.Transition, formatSettings["fontName"], formatSettings["fontSize"], formatSettings["transitionLeftMargin"], C1.C1Preview.AlignHorzEnum.Right);
+                            lastCharacter = String.Empty;
                             break;
 
                         case "Stage Direction":
@@ -231,6 +233,7 @@ namespace QuasaNor
 
                         case "Dialog":
                             formatDialogue(pd, p.CharacterName, p.Dialog, formatSettings["fontName"], formatSettings["fontSize"], formatSettings["characterNameLeftMargin"], formatSettings["parentheticalLeftMargin"], formatSettings["dialogLeftMargin"], formatSettings["dialogRightMargin"], formatSettings["dialogPageBreaking"], lastCharacter);
+                            lastCharacter = p.CharacterName;
                             break;
 
                         default:
@@ -509,7 +512,7 @@ namespace QuasaNor
                             if (renderObjectBeforeSplit is C1.C1Preview.RenderTable)
                             {
                                 C1.C1Preview.RenderTable renderSameRowMore = (C1.C1Preview.RenderTable)renderObjectBeforeSplit;
-                                renderSameRowMore.Cells[2, 1].Text = "(MORE)";
+                                renderSameRowMore.Cells[0, 1].Text = "(MORE)";
                                 characterNameArea.Cells[0, 1].Text = characterName + " (CONT'D)";
 
                             }
