@@ -100,7 +100,7 @@ namespace QuasaNor
                 foreach (ScenePart p in fullScript)
                 {
                     // find all characternames in scene that are not repeated
-                    if (p.Type == "Dialog" && p.CharacterName != null && characterNames.Contains(p.CharacterName) == false) {
+                    if (p.Type == "Dialog" && p.CharacterName != null && ("," + characterNames).Contains("," + p.CharacterName + ",") == false) {
                         characterNames = characterNames + p.CharacterName + ",";
                     }
 
@@ -198,9 +198,14 @@ namespace QuasaNor
                             }
                             else if (actNumber > 0 && p.ActStart == "Start of Act")
                             {
-                                WriteActTrailer(pd, actNumber, "1.0");
-                                throwPage(pd);
-                                actNumber++;
+                                // The first scene opens act one; every later act start closes
+                                // the act before it.
+                                if (index > 1)
+                                {
+                                    WriteActTrailer(pd, actNumber, "1.0");
+                                    throwPage(pd);
+                                    actNumber++;
+                                }
                                 sceneForAct = 1;
                                 formatSceneHeader(pd, p.Location, p.SceneHeader, p.TOD, formatSettings["fontName"], formatSettings["fontSize"], formatSettings["sceneHeaderLeftMargin"], charactersInCurrentScene, actNumber, sceneForAct);
                             }
@@ -357,9 +362,9 @@ namespace QuasaNor
             var renderEndOfTeaser = new C1.C1Preview.RenderTable();
             renderEndOfTeaser.Cols[0].Width = leftMargin + "in";
 
-            renderEndOfTeaser.Cells[0, 0].Style.TextAlignHorz = C1.C1Preview.AlignHorzEnum.Center;
-            renderEndOfTeaser.Cells[0, 0].Style.FontUnderline = true;
-            renderEndOfTeaser.Cells[0, 0].Text = "END OF TEASER";
+            renderEndOfTeaser.Cells[0, 1].Style.TextAlignHorz = C1.C1Preview.AlignHorzEnum.Center;
+            renderEndOfTeaser.Cells[0, 1].Style.FontUnderline = true;
+            renderEndOfTeaser.Cells[0, 1].Text = "END OF TEASER";
 
             pd.RenderBlock(renderEndOfTeaser);
         }
