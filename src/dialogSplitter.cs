@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -22,12 +23,14 @@ namespace QuasaNor
             // stage direction if the line starts with stage direction
             // (or at least contains the notion in it)
             string sDialogParagraphString = getParagraphList(s);
-            // Input missing either parenthesis leaves both StageDirection and dialog null.
+            // Input without a direction is all dialog.
+            this.dialog = s;
             if (sDialogParagraphString.Contains("(") && sDialogParagraphString.Contains(")"))
             {
-                if (sDialogParagraphString.IndexOf("(") == 0)
+                // the paragraph text, without its tags, must start with the direction
+                if (Regex.Replace(sDialogParagraphString, "<[^>]*>", "").StartsWith("("))
                 {
-                    extractStageDirection(sDialogParagraphString, false);
+                    extractStageDirection(sDialogParagraphString, returnUpperCaseSD);
                     
                 }
                 else
@@ -52,7 +55,7 @@ namespace QuasaNor
 
             string xaml = @"<Section xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xml:space=""preserve"">" + s1 + "</Section>";
 
-            MemoryStream memStream = new MemoryStream(ASCIIEncoding.ASCII.GetBytes(xaml));
+            MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(xaml));
 
             // Load the XAML template that has the libraries and namespaces loaded
             ParserContext parserContext = new ParserContext();
@@ -171,7 +174,7 @@ namespace QuasaNor
                 // The stage direction is returned as XAML text saved from a FlowDocument, not as
                 // plain text.
                 range.Save(str, DataFormats.Xaml);
-                this.StageDirection = System.Text.Encoding.Default.GetString(str.ToArray());
+                this.StageDirection = System.Text.Encoding.UTF8.GetString(str.ToArray());
             }
 
 
@@ -179,7 +182,9 @@ namespace QuasaNor
             // the "(" might have spaces and other tags in it .. so we can't just
             // search for it..
 
-            xaml = xaml.Replace( ") " , ")"); // a shortcut.. No idea why those spaces appear .. but they do..
+            // a shortcut.. No idea why those spaces appear .. but they do.. only the one after
+            // the direction's ")" goes
+            if (xaml.IndexOf(") ") == xaml.IndexOf(")")) xaml = xaml.Remove(xaml.IndexOf(")") + 1, 1);
             // Drops the first "(" through the first ")" from the whole Section XAML, so
             // "(quietly)Hello" becomes "Hello". The dialog therefore keeps the Section wrapper.
             this.dialog = xaml.Remove(xaml.IndexOf("("), xaml.IndexOf(")") - xaml.IndexOf("(") + 1);
