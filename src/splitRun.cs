@@ -35,13 +35,10 @@ namespace QuasaNor
 
                     Regex regex = new Regex(@"\(");
                     string[] parenOpen = regex.Split(t);
-                    if (t.StartsWith("("))
-                    {
-                       parenOpen[0]="(" +  parenOpen[0];
-                    }
 
                     // Regex.Split removes the "(", so it is put back on every piece after the
-                    // first; e.g. "Hi (softly) there" gives "Hi " and "(softly) there".
+                    // first; e.g. "Hi (softly) there" gives "Hi " and "(softly) there", and
+                    // "(softly) there" gives "" and "(softly) there".
                     for (int i=1; i<parenOpen.Count(); i++)
                     {
                         parenOpen[i] = "(" + parenOpen[i];
@@ -74,8 +71,9 @@ namespace QuasaNor
                         }
                         else
                         {
-                         // A piece with no complete aside is added whole.
-                         ObjectList.Add(Initial);
+                         // A piece with no complete aside is split as a run of its own: it may
+                         // close an aside of an earlier run, or open one that a later run closes.
+                         Split(Initial, parentParagraph, dialogPageBreaking);
                          continue ;
                         }
 
