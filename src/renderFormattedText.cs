@@ -31,7 +31,7 @@ namespace QuasaNor
             string xaml = @"<Section xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xml:space=""preserve"">" + getParagraphList(s) + "</Section>";
 
 
-            MemoryStream memStream = new MemoryStream(ASCIIEncoding.ASCII.GetBytes(xaml));
+            MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(xaml));
 
             // Load the XAML template that has the libraries and namespaces loaded
             ParserContext parserContext = new ParserContext();
