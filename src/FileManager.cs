@@ -1500,7 +1500,7 @@ namespace QuasaNor
                                 if (sp.Dialog.Contains(targetString))
                                 {
                                     System.Windows.Forms.RichTextBox rtb = new forms.RichTextBox();
-                                    using (MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(sp.Dialog)))
+                                    using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(sp.Dialog)))
                                     {
                                         System.Windows.Controls.RichTextBox rtbTemp = new System.Windows.Controls.RichTextBox();
                                         TextRange tr1 = new TextRange(rtbTemp.Document.ContentStart, rtbTemp.Document.ContentEnd);
@@ -1558,7 +1558,7 @@ namespace QuasaNor
                                                     tr3.Save(ms2, DataFormats.Xaml);
                                                     // The new XAML replaces the stored dialog and
                                                     // becomes the text that Save reads from.
-                                                    String ss = Encoding.Default.GetString(ms2.ToArray());
+                                                    String ss = Encoding.UTF8.GetString(ms2.ToArray());
 
                                                     sp.Dialog = ss;
                                                 }
@@ -1581,7 +1581,7 @@ namespace QuasaNor
                                 if (sp.SceneDirection.Contains(targetString))
                                 {
                                     System.Windows.Forms.RichTextBox rtb = new forms.RichTextBox();
-                                    using (MemoryStream stream = new MemoryStream(Encoding.ASCII.GetBytes(sp.SceneDirection)))
+                                    using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(sp.SceneDirection)))
                                     {
                                         System.Windows.Controls.RichTextBox rtbTemp = new System.Windows.Controls.RichTextBox();
                                         TextRange tr1 = new TextRange(rtbTemp.Document.ContentStart, rtbTemp.Document.ContentEnd);
@@ -1637,7 +1637,7 @@ namespace QuasaNor
                                                 using (MemoryStream ms2 = new MemoryStream())
                                                 {
                                                     tr3.Save(ms2, DataFormats.Xaml);
-                                                    String ss = Encoding.Default.GetString(ms2.ToArray());
+                                                    String ss = Encoding.UTF8.GetString(ms2.ToArray());
 
                                                     sp.SceneDirection = ss;
                                                 }

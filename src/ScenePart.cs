@@ -204,14 +204,14 @@ namespace QuasaNor
                       RichTextBox container2 = new RichTextBox();
                       if (this.sceneDirection != null)
                       {
-                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(this.sceneDirection)))
+                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.sceneDirection)))
                           {
                               System.Windows.Documents.TextRange rtf1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
                               rtf1.Load(rtfStream1, System.Windows.DataFormats.Xaml);
                           }
                           // A null value here, with a non-null old value, makes GetBytes throw
                           // ArgumentNullException.
-                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(value)))
+                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
                           {
                               System.Windows.Documents.TextRange rtf2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
 
@@ -265,7 +265,7 @@ namespace QuasaNor
                       RichTextBox container2 = new RichTextBox();
                       if (this.dialog != null)
                       {
-                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(this.dialog)))
+                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.dialog)))
                           {
                               System.Windows.Documents.TextRange rtf1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
                               if (rtfStream1 != null)
@@ -273,7 +273,7 @@ namespace QuasaNor
                                   rtf1.Load(rtfStream1, System.Windows.DataFormats.Xaml);
                               }
                           }
-                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(value)))
+                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
                           {
                               System.Windows.Documents.TextRange rtf2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
 

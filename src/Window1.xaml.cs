@@ -112,7 +112,7 @@ namespace QuasaNor
             if (String.IsNullOrEmpty(xaml)) return;
 
             TextRange tr = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
-            using (MemoryStream ms = new MemoryStream(Encoding.ASCII.GetBytes(xaml)))
+            using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(xaml)))
             {
                 tr.Load(ms, DataFormats.Xaml);
             }
@@ -127,7 +127,7 @@ namespace QuasaNor
             using (MemoryStream ms = new MemoryStream())
             {
                 tr.Save(ms, DataFormats.Xaml);
-                String xaml = Encoding.Default.GetString(ms.ToArray());
+                String xaml = Encoding.UTF8.GetString(ms.ToArray());
                 if (sp.Type == "Dialog")
                 {
                     sp.Dialog = xaml;

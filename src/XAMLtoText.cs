@@ -21,9 +21,7 @@ namespace QuasaNor
             String textReturn = string.Empty;
             System.Windows.Forms.RichTextBox rtb = new System.Windows.Forms.RichTextBox();
 
-            // Encoding.ASCII turns every character above 127 into '?', and it does so before
-            // parsing.
-            using (MemoryStream ms = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(xaml)))
+            using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xaml)))
             {
                 RichTextBox rtbXAML = new RichTextBox();
                 TextRange textRange = new TextRange(rtbXAML.Document.ContentStart, rtbXAML.Document.ContentEnd);
