@@ -59,12 +59,10 @@ namespace QuasaNor
             //contains a find function to find words and count occurences and related functionality.
 
             //This is where the RTB is loaded with XAML and the RTF version is exported
-            using (MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(ContainingXaml)))
+            using (MemoryStream stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(ContainingXaml)))
             {
                 System.Windows.Controls.RichTextBox tRtb = new System.Windows.Controls.RichTextBox();
                 TextRange tR = new TextRange(tRtb.Document.ContentStart, tRtb.Document.ContentEnd);
-                // The XAML is read as ASCII bytes, so any character outside ASCII reaches the
-                // loader as '?'.
                 tR.Load(stream, System.Windows.DataFormats.Xaml);
 
                 TextRange trRTF = new TextRange(tRtb.Document.ContentStart, tRtb.Document.ContentEnd);
@@ -118,8 +116,7 @@ namespace QuasaNor
                 // input held.
                 tRtb2.ApplyPropertyValue(TextElement.FontSizeProperty, currentfontsize);
                 tRtb2.Save(xamlmem, System.Windows.DataFormats.Xaml);
-                // The XAML bytes are decoded with the system ANSI code page.
-                rsXAML = System.Text.Encoding.Default.GetString(xamlmem.ToArray());
+                rsXAML = System.Text.Encoding.UTF8.GetString(xamlmem.ToArray());
             };
             }
             return rsXAML;  
