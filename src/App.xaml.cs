@@ -82,9 +82,9 @@ namespace QuasaNor
             while (rtfBox.Find(WordToReplace, startChar, options) >= 0)
             {
                 // The Find selects the match so the next line overwrites it. startChar
-                // then moves past it: a 3-letter word found at 10 gives 13, and the increment
-                // below gives 14.
-                startChar = (rtfBox.Find(WordToReplace, startChar, options)) + WordToReplace.Length;
+                // then moves past the replacement: a 3-letter replacement found at 10 gives 13,
+                // and the increment below gives 14.
+                startChar = (rtfBox.Find(WordToReplace, startChar, options)) + ReplacementWord.Length;
                 rtfBox.SelectedText = ReplacementWord;
                 startChar++;
                 // Find rejects a start position past the end of the text, so a match near the end

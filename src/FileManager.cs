@@ -1532,7 +1532,7 @@ namespace QuasaNor
 
                                             while (rtb.Find(targetString, start,options) >= 0)
                                             {
-                                                start = rtb.Find(targetString, start, options) + targetString.Length;
+                                                start = rtb.Find(targetString, start, options) + newString.Length;
                                                 rtb.SelectedText = newString;
                                                 start++;
                                                 if (start > rtb.TextLength)
@@ -1613,7 +1613,7 @@ namespace QuasaNor
 
                                             while (rtb.Find(targetString, start, options) >= 0)
                                             {
-                                                start = rtb.Find(targetString, start, options) + targetString.Length;
+                                                start = rtb.Find(targetString, start, options) + newString.Length;
                                                 rtb.SelectedText = newString;
                                                 start++;
                                                 if (start > rtb.TextLength)
