@@ -41,7 +41,8 @@ namespace QuasaNor
         public string ReplacementWord;
         public string replace()
         {
-            string rsXAML = string.Empty;
+            // A word that is not found leaves the XAML as it was.
+            string rsXAML = ContainingXaml;
             // Empty input returns an empty string at once, with no conversion and no use of the
             // slider.
             if (ContainingXaml.Length == 0) return "";
@@ -119,6 +120,7 @@ namespace QuasaNor
                 rsXAML = System.Text.Encoding.UTF8.GetString(xamlmem.ToArray());
             };
             }
+            rtfBox.Dispose();
             return rsXAML;  
         }
     }
