@@ -167,6 +167,8 @@ namespace QuasaNor
             //for this whole class.
             double Seconds = 2;
             DoubleAnimation da = new DoubleAnimation();
+            // the layer's own opacity comes back once the fade is over
+            da.FillBehavior = FillBehavior.Stop;
             // BackEase overshoots its ends, so opacity briefly goes a little past 1 or 0 during
             // the fade.
             BackEase ease = new BackEase();

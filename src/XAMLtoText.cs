@@ -37,6 +37,7 @@ namespace QuasaNor
                 rtb.LoadFile(output, System.Windows.Forms.RichTextBoxStreamType.RichText);
                 textReturn = rtb.Text;
             }
+            rtb.Dispose();
             return textReturn;
         }
     }
