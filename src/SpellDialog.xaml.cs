@@ -90,8 +90,11 @@ namespace QuasaNor
         private void suggestionList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // SelectedValue is null when the selection is cleared, for instance when the list is
-            // rebound, and ToString would then throw.
-            this.changeTo.Text = this.suggestionList.SelectedValue.ToString();
+            // rebound, and the typed text then stays.
+            if (this.suggestionList.SelectedValue != null)
+            {
+                this.changeTo.Text = this.suggestionList.SelectedValue.ToString();
+            }
         }
 
         /// <summary>
@@ -113,11 +116,11 @@ namespace QuasaNor
             else
             {
                 // Treatment documents are HTML, so the replacement goes through a throwaway rich
-                // text box. Setting Text replaces every occurrence of the word, not just the
-                // flagged one, and drops the formatting the HTML carried.
+                // text box. Only the flagged word is replaced, and the rest keeps its formatting.
                 C1.WPF.RichTextBox.C1RichTextBox c1 = new C1.WPF.RichTextBox.C1RichTextBox();
                 c1.Html = ContainingXaml;
-                c1.Text = c1.Text.Replace(ErrorWord, changeTo.Text);
+                c1.Select(ErrorStart, ErrorLength);
+                c1.SelectedText = changeTo.Text;
                 newXaml = c1.Html;
             }
             actionTaken = "change";
