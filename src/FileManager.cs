@@ -994,7 +994,10 @@ namespace QuasaNor
             // backups in the same second get the same name, and the later one overwrites the
             // earlier.
             fname = fullvalidfname + "\\" +fname+ "-" + dt.Year + "-" + dt.DayOfYear + "-" + dt.TimeOfDay.Hours + " " + dt.TimeOfDay.Minutes + " " + dt.TimeOfDay.Seconds + ".fsc";
+            // A backup does not save the writer's own file, so unsaved changes stay unsaved.
+            bool needsSave = App.currentFileGlobals.NeedsSave;
             Save(fname);
+            App.currentFileGlobals.NeedsSave = needsSave;
 
             return fname;
         }
@@ -1284,14 +1287,15 @@ namespace QuasaNor
                     fname = "Untitled";
                 }
 
-                // Choosing Yes saves to the current name, or asks for one. Cancel leaves the
-                // current script as it is, and No throws the changes away.
+                // Choosing Yes saves to the current name, or asks for one. Cancel, here or in the
+                // file dialog, leaves the current script as it is, and No throws the changes away.
                 MessageBoxResult res = MessageBox.Show("Save changes to " + fname + "?", "", MessageBoxButton.YesNoCancel);
 
                 if (res == MessageBoxResult.Yes)
                 {
                     FileManager fi = new FileManager();
                     fi.Save("");
+                    if (filedat.NeedsSave) return;
                 }
                 if (res == MessageBoxResult.Cancel)
                 {
