@@ -58,6 +58,7 @@ namespace QuasaNor
             {
                 MessageBox.Show("File is not in a valid format");
             } 
+            sr.Dispose();
 
             String fileFormat = String.Empty;
             // The file counts as pre-2.0 only when it has no "<fileformat>" prefix at all and
@@ -122,7 +123,11 @@ namespace QuasaNor
                 }
                 catch
                 {
+                    // The script is not tied to this file, so a save asks for a name rather
+                    // than overwriting it.
                     MessageBox.Show("File is not in a valid format");
+                    App.fileLoading = false;
+                    return "";
                 }
             }
             catch
@@ -145,9 +150,6 @@ namespace QuasaNor
                 {
                     fileMetaData.Add("filename", fname);
                 }
-                // The reader is released only on this path. It is opened before the try block, and
-                // ReadToEnd has already finished by now.
-                sr.Dispose();
             }
 
             return "ok";
@@ -161,10 +163,10 @@ namespace QuasaNor
             System.GC.WaitForPendingFinalizers();
             System.GC.Collect();
 
-            // Both data markers must be present. Without them the method returns before clearing
+            // Both data markers must be present. Without them the method throws before clearing
             // anything, so the current script stays as it was.
-            if (!s.Contains("<data>")) return;      // make sure there is a minimum effort at the right format
-            if (!s.Contains("</data>")) return;
+            if (!s.Contains("<data>")) throw new FormatException("No <data> marker");      // make sure there is a minimum effort at the right format
+            if (!s.Contains("</data>")) throw new FormatException("No </data> marker");
 
             Regex r;
             string[] lines;
