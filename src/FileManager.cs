@@ -897,13 +897,13 @@ namespace QuasaNor
                             String rDial = rtfToPara(dial);  
 
                             // A direction is moved into the dialog text in brackets, placed after
-                            // the first "<Run>" (5 characters). For example, "angry" with
-                            // "<Run>Go" gives "<Run>(angry) Go". If no "<Run>" is found, IndexOf
-                            // returns -1 and the insert lands at position 4.
+                            // the opening tag of the first run, whatever attributes it has. For
+                            // example, "angry" with "<Run FontSize="12">Go" gives
+                            // "<Run FontSize="12">(angry) Go".
                             if ((ldir != "Error") && (ldir !=""))
                             {
                                 ldir = "(" + ldir+ ")";
-                                rDial = rDial.Insert(rDial.IndexOf("<Run>") + 5, ldir+" ");
+                                rDial = rDial.Insert(rDial.IndexOf(">", rDial.IndexOf("<Run")) + 1, ldir+" ");
                             }
 
                             os5.Append("<sp type=d><name>" + name + "</name><line>" + rDial+ "</line></sp>");
@@ -1743,24 +1743,23 @@ namespace QuasaNor
 
             FlowDocument doc = c1r.Document;
             BlockCollection bc = c1r.Document.Blocks;
-            Block blk = bc.FirstBlock;
-            // The first block is expected to be a Paragraph. Only that first paragraph is moved
-            // into the new Section, so any later blocks are dropped.
-            Paragraph para = (Paragraph)blk;
-
-                    // set the paragraph parameters - each paragraph has its own properties
-            para.FontSize = 12;
-            para.FontFamily = defaultFontFam;
-
             Section section = new Section();
-            section.Blocks.Add(para);
+            // Every paragraph is moved into the new Section; blocks of other kinds are left out.
+            foreach (Paragraph para in bc.OfType<Paragraph>().ToList())
+            {
+                    // set the paragraph parameters - each paragraph has its own properties
+                para.FontSize = 12;
+                para.FontFamily = defaultFontFam;
+
+                section.Blocks.Add(para);
+            }
 
             c1r.Document.Blocks.Clear();
             c1r.Document.Blocks.Add(section);
 
             MemoryStream ms2 = new MemoryStream();
             // The range was created over the original document, but the document now holds only
-            // the Section, so the saved XAML contains just that paragraph.
+            // the Section, so the saved XAML contains just those paragraphs.
             tr.Save(ms2, DataFormats.Xaml);
 
             String inputs2 = System.Text.Encoding.UTF8.GetString(ms2.ToArray());
