@@ -1,6 +1,7 @@
 // Stand-in for ComponentOne's C1RichTextBox (C1.WPF.RichTextBox), which no package registry serves.
 // It is a plain multi-line TextBox: Html holds the same text as one <p> per line, HTML-encoded, and
 // Document gives that text as paragraphs of one run each. Only the members QuasaNor calls are here.
+using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text.RegularExpressions;
@@ -61,9 +62,10 @@ namespace C1.WPF.RichTextBox
             if (box.syncing) return;
             box.syncing = true;
             string html = (string)e.NewValue ?? string.Empty;
-            string text = Regex.Replace(html, @"</p>\s*", "\n", RegexOptions.IgnoreCase);
+            // lines end as a typed Enter ends them, so a place in Text is the same after a round trip
+            string text = Regex.Replace(html, @"</p>\s*", Environment.NewLine, RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<[^>]*>", string.Empty);
-            box.Text = WebUtility.HtmlDecode(text.TrimEnd('\n'));
+            box.Text = WebUtility.HtmlDecode(text.TrimEnd('\r', '\n'));
             box.syncing = false;
         }
     }
