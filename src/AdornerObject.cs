@@ -32,7 +32,7 @@ namespace QuasaNor
         }
 
         /// <summary>
-        /// The box reaches Scale (3) pixels past the text on every side. For 100×20 text at
+        /// The box reaches padding (3) pixels past the text on every side. For 100×20 text at
         /// (10,10), the box runs from (7,7) to (113,33). Rect accepts its two corners in either
         /// order.
         /// </summary>
@@ -50,13 +50,13 @@ namespace QuasaNor
                , new Typeface("Verdana"), 18, Brushes.Gray);
            
             //Padding around the text for the rounded rectangle
-            int Scale = 3;
+            int padding = 3;
             //Bottom right point of the rectangle, adding the text width and height to the x and y pos (Left Top) 
-            Point topRight = new Point(ft.Width + pos.X + Scale, ft.Height + pos.Y + Scale);
-            //pointLeft top shifted for a bit more
-            Point pointLeftTop = new Point(pos.X - Scale, pos.Y - Scale);
+            Point bottomRight = new Point(ft.Width + pos.X + padding, ft.Height + pos.Y + padding);
+            //Top left point, shifted out by the padding
+            Point topLeft = new Point(pos.X - padding, pos.Y - padding);
             //Using the points, build the rectangle
-            Rect rect = new Rect(topRight, pointLeftTop);
+            Rect rect = new Rect(bottomRight, topLeft);
             //Draw the rectangle with corner radius 15 and a white smoke background
             drawingContext.DrawRoundedRectangle(Brushes.WhiteSmoke, null, rect, 15, 15);
             //Draw text with the values above(the co-ordinates)

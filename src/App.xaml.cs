@@ -96,15 +96,15 @@ namespace QuasaNor
             //CONVERT BACK TO XAML
             
             //Get the newly-changed RTF back into XAML
-            string KeyTag = rtfBox.Rtf;
+            string rtfText = rtfBox.Rtf;
             // Wrapping the RTF in ASCII bytes is safe here because RTF escapes non-ASCII
             // characters itself.
-            MemoryStream RTFMemStream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(KeyTag));
+            MemoryStream RTFMemStream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(rtfText));
 
             System.Windows.Controls.RichTextBox wpfrtb = new System.Windows.Controls.RichTextBox();
             wpfrtb.Document.Blocks.Clear();
-            System.Windows.Documents.TextRange trincredible = new System.Windows.Documents.TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
-            trincredible.Load(RTFMemStream, System.Windows.DataFormats.Rtf);
+            System.Windows.Documents.TextRange rtfRange = new System.Windows.Documents.TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
+            rtfRange.Load(RTFMemStream, System.Windows.DataFormats.Rtf);
             TextRange tRtb2 = new TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
 
             using (MemoryStream xamlmem = new MemoryStream())

@@ -768,40 +768,40 @@ namespace QuasaNor
             foreach (String item in lines)
             {
                 String thisItem = item.Replace("\n", "");
-                String classSn = String.Empty;
-                String classNm = String.Empty;
-                String classGn = String.Empty;
-                String classAg = String.Empty;
-                String classNt = String.Empty;
+                String shortName = String.Empty;
+                String longName = String.Empty;
+                String gender = String.Empty;
+                String age = String.Empty;
+                String notes = String.Empty;
 
                 if (thisItem.Length > 0)
                 {
                     if (thisItem.Contains(">"))
                     {
-                        classSn = thisItem.Substring(0, thisItem.IndexOf(">"));
+                        shortName = thisItem.Substring(0, thisItem.IndexOf(">"));
                     }
 
                     if (thisItem.Contains("Name:"))
                     {
                         // The value starts just after the 5-character "Name:" label and runs to
                         // the next "<". This assumes a "<" follows the label.
-                        classNm = thisItem.Substring(thisItem.IndexOf("Name:") + 5);
-                        classNm = classNm.Substring(0, classNm.IndexOf("<")); 
-                        classNm = classNm.Trim();
+                        longName = thisItem.Substring(thisItem.IndexOf("Name:") + 5);
+                        longName = longName.Substring(0, longName.IndexOf("<")); 
+                        longName = longName.Trim();
                     }
 
                     if (thisItem.Contains("Age:"))
                     {
-                        classAg = thisItem.Substring(thisItem.IndexOf("Age:") + 4);
-                        classAg = classAg.Substring(0, classAg.IndexOf("<"));
-                        classAg = classAg.Trim();
+                        age = thisItem.Substring(thisItem.IndexOf("Age:") + 4);
+                        age = age.Substring(0, age.IndexOf("<"));
+                        age = age.Trim();
                     }
                     
                     if (thisItem.Contains("Gender:"))
                     {
-                        classGn = thisItem.Substring(thisItem.IndexOf("Gender:") + 7);
-                        classGn = classGn.Substring(0, classGn.IndexOf("<"));
-                        classGn = classGn.Trim();
+                        gender = thisItem.Substring(thisItem.IndexOf("Gender:") + 7);
+                        gender = gender.Substring(0, gender.IndexOf("<"));
+                        gender = gender.Trim();
                     }
 
 
@@ -811,27 +811,27 @@ namespace QuasaNor
                     if (thisItem.Contains("Gender:"))
                     {
                         // field contains <span1> etc also so need to take them out to get the full string
-                        classNt = thisItem.Substring(thisItem.IndexOf("Gender:") + 7);
-                        classNt = classNt.Substring(0, classNt.IndexOf("</"));
+                        notes = thisItem.Substring(thisItem.IndexOf("Gender:") + 7);
+                        notes = notes.Substring(0, notes.IndexOf("</"));
                         
-                        if (classNt.Contains("<10>"))
+                        if (notes.Contains("<10>"))
                         {
-                            classNt = classNt.Substring(classNt.LastIndexOf("<10>"));
-                            classNt = classNt.Replace("<10>", "");
+                            notes = notes.Substring(notes.LastIndexOf("<10>"));
+                            notes = notes.Replace("<10>", "");
                         }
 
-                        classNt = classNt.Trim();
+                        notes = notes.Trim();
                     }
 
                     // A non-empty piece is rebuilt as a complete castmember element. An empty
                     // piece is appended as it is and adds nothing.
                     thisItem = "<castmember>";
 
-                    thisItem += "<shortname>" + classSn + "</shortname>";
-                    thisItem += "<longname>" + classNm + "</longname>";
-                    thisItem += "<gender>" + classGn + "</gender>";
-                    thisItem += "<age>" + classAg + "</age>";
-                    thisItem += "<notes>" + classNt + "</notes>";
+                    thisItem += "<shortname>" + shortName + "</shortname>";
+                    thisItem += "<longname>" + longName + "</longname>";
+                    thisItem += "<gender>" + gender + "</gender>";
+                    thisItem += "<age>" + age + "</age>";
+                    thisItem += "<notes>" + notes + "</notes>";
                     thisItem += "</castmember>";
                 }
 
@@ -939,7 +939,7 @@ namespace QuasaNor
 
         public String backup()
         {
-            String fullvalidfname = String.Empty;
+            String backupFolder = String.Empty;
             String fname = String.Empty;
             userSettings sc = new userSettings();
 
@@ -956,20 +956,20 @@ namespace QuasaNor
 
                 if (result.ToString() == "OK")
                 {
-                    fullvalidfname = folder.SelectedPath;
+                    backupFolder = folder.SelectedPath;
 
-                    sc.BackupFolder = fullvalidfname;
+                    sc.BackupFolder = backupFolder;
                     sc.Save();              // save this setting
                 }
 
             }
             else                                        // or take it from the module settings
             {
-                fullvalidfname = sc.BackupFolder;
+                backupFolder = sc.BackupFolder;
             }
 
             // An empty folder means the dialog was cancelled, so no file is written.
-            if (fullvalidfname.Length == 0)     // cancelled, or error
+            if (backupFolder.Length == 0)     // cancelled, or error
             {
                 return "cancelled";
             }
@@ -995,7 +995,7 @@ namespace QuasaNor
             // padding. For example, day 40 at 14:05:09 gives "name-<year>-40-14 5 9.fsc". Two
             // backups in the same second get the same name, and the later one overwrites the
             // earlier.
-            fname = fullvalidfname + "\\" +fname+ "-" + dt.Year + "-" + dt.DayOfYear + "-" + dt.TimeOfDay.Hours + " " + dt.TimeOfDay.Minutes + " " + dt.TimeOfDay.Seconds + ".fsc";
+            fname = backupFolder + "\\" +fname+ "-" + dt.Year + "-" + dt.DayOfYear + "-" + dt.TimeOfDay.Hours + " " + dt.TimeOfDay.Minutes + " " + dt.TimeOfDay.Seconds + ".fsc";
             // A backup does not save the writer's own file, so unsaved changes stay unsaved.
             bool needsSave = App.currentFileGlobals.NeedsSave;
             Save(fname);
@@ -1728,21 +1728,21 @@ namespace QuasaNor
             // An empty input gives an empty result without creating a rich text box.
             if (rtf.Equals("")) return "";
 
-            System.Windows.Controls.RichTextBox c1r = new System.Windows.Controls.RichTextBox();
+            System.Windows.Controls.RichTextBox rtb = new System.Windows.Controls.RichTextBox();
 
-            System.Windows.Media.FontFamily defaultFontFam = c1r.FontFamily;
-            c1r.Document.Blocks.Clear();
+            System.Windows.Media.FontFamily defaultFontFam = rtb.FontFamily;
+            rtb.Document.Blocks.Clear();
 
-            c1r.FontSize = 12;
+            rtb.FontSize = 12;
             MemoryStream ms = new MemoryStream(Encoding.Default.GetBytes(rtf));
-            c1r.Selection.Load(ms, DataFormats.Rtf);
+            rtb.Selection.Load(ms, DataFormats.Rtf);
 
                     // get the richtextbox ready
 
-            TextRange tr = new TextRange(c1r.Document.ContentStart, c1r.Document.ContentEnd);
+            TextRange tr = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
 
-            FlowDocument doc = c1r.Document;
-            BlockCollection bc = c1r.Document.Blocks;
+            FlowDocument doc = rtb.Document;
+            BlockCollection bc = rtb.Document.Blocks;
             Section section = new Section();
             // Every paragraph is moved into the new Section; blocks of other kinds are left out.
             foreach (Paragraph para in bc.OfType<Paragraph>().ToList())
@@ -1754,20 +1754,20 @@ namespace QuasaNor
                 section.Blocks.Add(para);
             }
 
-            c1r.Document.Blocks.Clear();
-            c1r.Document.Blocks.Add(section);
+            rtb.Document.Blocks.Clear();
+            rtb.Document.Blocks.Add(section);
 
             MemoryStream ms2 = new MemoryStream();
             // The range was created over the original document, but the document now holds only
             // the Section, so the saved XAML contains just those paragraphs.
             tr.Save(ms2, DataFormats.Xaml);
 
-            String inputs2 = System.Text.Encoding.UTF8.GetString(ms2.ToArray());
+            String paragraphs = System.Text.Encoding.UTF8.GetString(ms2.ToArray());
             // Only the paragraph elements are returned, without the Section or FlowDocument
             // wrapper.
-            inputs2 = getParagraphList(inputs2);
+            paragraphs = getParagraphList(paragraphs);
 
-            return inputs2;
+            return paragraphs;
         }
 
 
@@ -1775,21 +1775,21 @@ namespace QuasaNor
         // Return a paragraph string
         private String getParagraphList(String s)
         {
-            String inputs2 = "";
+            String paragraphs = "";
             if (s != null)
             {
                 if (s.Contains("<Paragraph"))
                 {
                     // get start of first paragraph to end of last
 
-                    inputs2 = s.Substring(s.IndexOf("<Paragraph"));
+                    paragraphs = s.Substring(s.IndexOf("<Paragraph"));
                     // Adding 12 keeps the whole closing tag, since "</Paragraph>" is 12
                     // characters. The result runs from the first paragraph to the end of the last.
-                    inputs2 = inputs2.Substring(0, inputs2.LastIndexOf("</Paragraph>") + 12);     // length of </Paragraph>
+                    paragraphs = paragraphs.Substring(0, paragraphs.LastIndexOf("</Paragraph>") + 12);     // length of </Paragraph>
                 }
             }
             // A null input, or one with no paragraph, gives an empty string.
-            return inputs2;
+            return paragraphs;
         }
 
 
@@ -1938,8 +1938,8 @@ namespace QuasaNor
             // virtualized out of view.
             ListBoxItem lbi = (ListBoxItem)lb.ItemContainerGenerator.ContainerFromIndex(n);
 
-            messageFlasher masageFlasher = new messageFlasher();
-            masageFlasher.Flash(">>", lbi, 0, 0, "quick");    
+            messageFlasher flasher = new messageFlasher();
+            flasher.Flash(">>", lbi, 0, 0, "quick");    
         }
 
         //

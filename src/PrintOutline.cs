@@ -67,10 +67,10 @@ namespace QuasaNor
             {
                 // Each note sits in column 1 behind a 1 inch empty column, which gives the indent
                 // with a zero left page margin.
-                RenderTable test = new RenderTable(pd);
-                test.Cols[0].Width = "1.0in";
-                test.Cells[0, 1].Text = pn.NoteText;
-                pd.RenderBlock(test);
+                RenderTable rt = new RenderTable(pd);
+                rt.Cols[0].Width = "1.0in";
+                rt.Cells[0, 1].Text = pn.NoteText;
+                pd.RenderBlock(rt);
                 formatBlank(pd);
             }
             // The document is finished before its page sequence is handed to the viewer.

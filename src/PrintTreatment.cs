@@ -77,15 +77,15 @@ namespace QuasaNor
                         if (inl is C1Run)
                         {
                             // cast it
-                            C1Run itm = (C1Run)inl;
+                            C1Run run = (C1Run)inl;
 
                             // begin writing the C1doc
                             RenderTable rt = new RenderTable(pd);
-                            RenderText lhs = new RenderText();
-                            lhs.Text = itm.Text;
+                            RenderText runText = new RenderText();
+                            runText.Text = run.Text;
                             rt.Cols[0].Width = "1.0in";
                             // Text goes in column 1 so it sits to the right of the 1-inch spacer.
-                            rt.Cells[0, 1].RenderObject = lhs;
+                            rt.Cells[0, 1].RenderObject = runText;
                             pd.RenderBlock(rt);
 
 

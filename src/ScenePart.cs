@@ -204,18 +204,18 @@ namespace QuasaNor
                       RichTextBox container2 = new RichTextBox();
                       if (this.sceneDirection != null)
                       {
-                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.sceneDirection)))
+                          using (System.IO.MemoryStream xamlStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.sceneDirection)))
                           {
-                              System.Windows.Documents.TextRange rtf1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
-                              rtf1.Load(rtfStream1, System.Windows.DataFormats.Xaml);
+                              System.Windows.Documents.TextRange xamlRange1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
+                              xamlRange1.Load(xamlStream1, System.Windows.DataFormats.Xaml);
                           }
                           // A null value here, with a non-null old value, makes GetBytes throw
                           // ArgumentNullException.
-                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
+                          using (System.IO.MemoryStream xamlStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
                           {
-                              System.Windows.Documents.TextRange rtf2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
+                              System.Windows.Documents.TextRange xamlRange2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
 
-                              rtf2.Load(rtfStream2, System.Windows.DataFormats.Xaml);
+                              xamlRange2.Load(xamlStream2, System.Windows.DataFormats.Xaml);
                           }
 
 
@@ -265,19 +265,19 @@ namespace QuasaNor
                       RichTextBox container2 = new RichTextBox();
                       if (this.dialog != null)
                       {
-                          using (System.IO.MemoryStream rtfStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.dialog)))
+                          using (System.IO.MemoryStream xamlStream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(this.dialog)))
                           {
-                              System.Windows.Documents.TextRange rtf1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
-                              if (rtfStream1 != null)
+                              System.Windows.Documents.TextRange xamlRange1 = new System.Windows.Documents.TextRange(container1.Document.ContentStart, container1.Document.ContentEnd);
+                              if (xamlStream1 != null)
                               {
-                                  rtf1.Load(rtfStream1, System.Windows.DataFormats.Xaml);
+                                  xamlRange1.Load(xamlStream1, System.Windows.DataFormats.Xaml);
                               }
                           }
-                          using (System.IO.MemoryStream rtfStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
+                          using (System.IO.MemoryStream xamlStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(value)))
                           {
-                              System.Windows.Documents.TextRange rtf2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
+                              System.Windows.Documents.TextRange xamlRange2 = new System.Windows.Documents.TextRange(container2.Document.ContentStart, container2.Document.ContentEnd);
 
-                              rtf2.Load(rtfStream2, System.Windows.DataFormats.Xaml);
+                              xamlRange2.Load(xamlStream2, System.Windows.DataFormats.Xaml);
                           }
 
 

@@ -36,12 +36,12 @@ namespace QuasaNor
             // (10,10) gives a rectangle from (-10,-10) to (180,70).
             formattedText.MaxTextWidth = 200;
             int padding = 20 ;
-            Point ptTopLeft = new Point(formattedText.Width+pos.X+padding, formattedText.Height+pos.Y+padding);
-            Point ptBottomRight = new Point(pos.X-padding, pos.Y-padding);
+            Point ptBottomRight = new Point(formattedText.Width+pos.X+padding, formattedText.Height+pos.Y+padding);
+            Point ptTopLeft = new Point(pos.X-padding, pos.Y-padding);
 
 
 
-            Rect rect = new Rect(ptTopLeft, ptBottomRight);
+            Rect rect = new Rect(ptBottomRight, ptTopLeft);
 
             drawingContext.DrawRoundedRectangle(Brushes.WhiteSmoke, null, rect, 5, 5);
             drawingContext.DrawText(formattedText, pos);

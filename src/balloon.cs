@@ -35,10 +35,10 @@ namespace QuasaNor
             FadeAnimationCompleted(uieByElement);
 
             // Create an instance of the DoubleAnimation.  This animation will be used to drive the fading process.
-            System.Windows.Media.Animation.DoubleAnimation fadeMeBaby = new System.Windows.Media.Animation.DoubleAnimation();
+            System.Windows.Media.Animation.DoubleAnimation fade = new System.Windows.Media.Animation.DoubleAnimation();
             // BackEase with EaseIn dips the opposite way first, so opacity rises slightly above 1
             // before it falls.
-            System.Windows.Media.Animation.BackEase limpBiscuit = new System.Windows.Media.Animation.BackEase();
+            System.Windows.Media.Animation.BackEase ease = new System.Windows.Media.Animation.BackEase();
             adornerBalloon balloonAdorner = new adornerBalloon(uieByElement, " << First time user ? Open the sample file to explore this software", firstTimeOffset);
             adornerLayer.Add(balloonAdorner);
 
@@ -46,16 +46,16 @@ namespace QuasaNor
             var durationInSeconds = 9;
 
             // Animate the object from 100% to 0% of its opaque Opacity
-            fadeMeBaby.From = 1;
-            fadeMeBaby.To = 0;
-            limpBiscuit.EasingMode = System.Windows.Media.Animation.EasingMode.EaseIn;
-            fadeMeBaby.EasingFunction = limpBiscuit;
-            fadeMeBaby.Duration = new Duration(TimeSpan.FromSeconds(durationInSeconds));
+            fade.From = 1;
+            fade.To = 0;
+            ease.EasingMode = System.Windows.Media.Animation.EasingMode.EaseIn;
+            fade.EasingFunction = ease;
+            fade.Duration = new Duration(TimeSpan.FromSeconds(durationInSeconds));
             // Removal is tied to the end of the fade, so the balloon stays until fully faded.
-            fadeMeBaby.Completed += (s, _) => FadeAnimationCompleted(uieByElement);
+            fade.Completed += (s, _) => FadeAnimationCompleted(uieByElement);
 
             // Begin the animation.
-            adornerLayer.BeginAnimation(UIElement.OpacityProperty, fadeMeBaby);
+            adornerLayer.BeginAnimation(UIElement.OpacityProperty, fade);
 
 
         }

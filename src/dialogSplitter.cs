@@ -98,26 +98,26 @@ namespace QuasaNor
                             // weight and style.
                             if (inStageDirection == true)
                             {
-                                Run myRunSD = new Run();
-                                myRunSD.TextDecorations = rn.TextDecorations;
-                                myRunSD.FontWeight = rn.FontWeight;
-                                myRunSD.FontStyle = rn.FontStyle;
+                                Run directionRun = new Run();
+                                directionRun.TextDecorations = rn.TextDecorations;
+                                directionRun.FontWeight = rn.FontWeight;
+                                directionRun.FontStyle = rn.FontStyle;
                                 if (returnUpperCaseSD)
                                 {
-                                    myRunSD.Text = rn.Text.ToUpper();
+                                    directionRun.Text = rn.Text.ToUpper();
                                 } else
                                 {
-                                    myRunSD.Text = rn.Text;
+                                    directionRun.Text = rn.Text;
                                 }
-                                sd.Inlines.Add(myRunSD);
+                                sd.Inlines.Add(directionRun);
                             };
                             if (finish == true)
                             {
 
-                                Run mMyRun = new Run();
-                                mMyRun.TextDecorations = rn.TextDecorations;
-                                mMyRun.FontWeight = rn.FontWeight;
-                                mMyRun.FontStyle = rn.FontStyle;
+                                Run closingRun = new Run();
+                                closingRun.TextDecorations = rn.TextDecorations;
+                                closingRun.FontWeight = rn.FontWeight;
+                                closingRun.FontStyle = rn.FontStyle;
 
 
 
@@ -127,10 +127,10 @@ namespace QuasaNor
                                 // softly)".
                                 if (rn.Text.IndexOf("(") > -1)
                                 {
-                                    mMyRun.Text = rn.Text.Substring(rn.Text.IndexOf("("), rn.Text.IndexOf(")") - rn.Text.IndexOf("(") + 1);
+                                    closingRun.Text = rn.Text.Substring(rn.Text.IndexOf("("), rn.Text.IndexOf(")") - rn.Text.IndexOf("(") + 1);
                                     if (returnUpperCaseSD)
                                     {
-                                        mMyRun.Text = mMyRun.Text.ToUpper();
+                                        closingRun.Text = closingRun.Text.ToUpper();
                                     }
                                     inStageDirection = false;
                                     finish = false;
@@ -138,23 +138,23 @@ namespace QuasaNor
                                 }
                                 else
                                 {
-                                    mMyRun.Text = rn.Text.Substring(0, rn.Text.IndexOf(")") + 1);
+                                    closingRun.Text = rn.Text.Substring(0, rn.Text.IndexOf(")") + 1);
                                     inStageDirection = false;
                                     finish = false;
                                 }
 
                                 if (returnUpperCaseSD)
                                 {
-                                    Run mMyRun2 = new Run();
-                                    mMyRun2.TextDecorations = mMyRun.TextDecorations;
-                                    mMyRun2.FontWeight = mMyRun.FontWeight;
-                                    mMyRun2.FontStyle = mMyRun.FontStyle;
-                                    mMyRun2.Text = mMyRun.Text.ToUpper();
-                                    sd.Inlines.Add(mMyRun2);
+                                    Run upperClosingRun = new Run();
+                                    upperClosingRun.TextDecorations = closingRun.TextDecorations;
+                                    upperClosingRun.FontWeight = closingRun.FontWeight;
+                                    upperClosingRun.FontStyle = closingRun.FontStyle;
+                                    upperClosingRun.Text = closingRun.Text.ToUpper();
+                                    sd.Inlines.Add(upperClosingRun);
                                 }
                                 else
                                 {
-                                    sd.Inlines.Add(mMyRun);
+                                    sd.Inlines.Add(closingRun);
                                 }
                         
                             };
@@ -169,12 +169,12 @@ namespace QuasaNor
             sdText.Document.Blocks.Add(sd);
 
             TextRange range = new TextRange(sdText.Document.ContentStart, sdText.Document.ContentEnd);
-            using (MemoryStream str = new MemoryStream())
+            using (MemoryStream stream = new MemoryStream())
             {
                 // The stage direction is returned as XAML text saved from a FlowDocument, not as
                 // plain text.
-                range.Save(str, DataFormats.Xaml);
-                this.StageDirection = System.Text.Encoding.UTF8.GetString(str.ToArray());
+                range.Save(stream, DataFormats.Xaml);
+                this.StageDirection = System.Text.Encoding.UTF8.GetString(stream.ToArray());
             }
 
 

@@ -214,14 +214,14 @@ namespace QuasaNor
                                 // After the break, "(CONT'D)" returns only when the last body
                                 // block before it is a table.
                                 rt.Cells[0, 1].Text = characterName + ":";
-                                RenderObject rb = pd.Pages[beforeRenderPage - 1].Document.Body.Children[pd.Pages[beforeRenderPage - 1].Document.Body.Children.Count - 1];
-                                if (rb is RenderTable)
+                                RenderObject lastBlock = pd.Pages[beforeRenderPage - 1].Document.Body.Children[pd.Pages[beforeRenderPage - 1].Document.Body.Children.Count - 1];
+                                if (lastBlock is RenderTable)
                                 {
-                                    RenderTable up = (RenderTable)rb;
-                                    RenderObject obj = up.Cells[3, 0].RenderObject;
-                                    if (rb is RenderTable)
+                                    RenderTable lastTable = (RenderTable)lastBlock;
+                                    RenderObject moreRow = lastTable.Cells[3, 0].RenderObject;
+                                    if (lastBlock is RenderTable)
                                     {
-                                        RenderTable ot = (RenderTable)obj;
+                                        RenderTable moreTable = (RenderTable)moreRow;
                                         rt.Cells[0, 1].Text = characterName + ": (CONT'D)";
                                     }
                                 }
@@ -281,7 +281,7 @@ namespace QuasaNor
 
         private void formatSceneHeader(C1.C1Preview.C1PrintDocument pd, string location, string sceneHeader, string TOD, string fontName, string fontSize, string leftMargin, string actstart, int sceneNumber)
         {
-            string scnNum1 = "SCENE " + sceneNumber + ".";
+            string sceneTitle = "SCENE " + sceneNumber + ".";
             
 
 
@@ -296,13 +296,13 @@ namespace QuasaNor
 
             rt.Cols[0].Width = leftMargin + "in";
 
-            rt.Cells[0, 1].Text = scnNum1;
+            rt.Cells[0, 1].Text = sceneTitle;
             // Keeps the heading off the page foot: at 1.5 units or less left, e.g. 450 / 300, it
             // breaks first.
-            double availLines = pd.AvailableBlockFlowHeight;
-            double availItems = availLines / 300;
+            double availableHeight = pd.AvailableBlockFlowHeight;
+            double availableInches = availableHeight / 300;
 
-           if (availItems <= 1.5)
+           if (availableInches <= 1.5)
            {
                RenderEmpty reBreak = new RenderEmpty();
                reBreak.BreakBefore = BreakEnum.Page;

@@ -38,10 +38,10 @@ namespace QuasaNor
             //
 
             // bring in title sheet if necessary
-            var value = "threecam";
+            var format = "threecam";
             var pd = pdIn;
-            var sps = new formatManager(value);        // to extract formatSettings from sps
-            Dictionary<string, string> formatSettings = sps.formatSettings;
+            var fm = new formatManager(format);        // to extract formatSettings from fm
+            Dictionary<string, string> formatSettings = fm.formatSettings;
 
             // Page margins are set before StartDoc so that every page uses them, the title sheet
             // included.
@@ -69,7 +69,7 @@ namespace QuasaNor
             // if title sheet selected 
             if (addTitleSheet != null && addTitleSheet == true) {
                 TitleSheet ts = new TitleSheet();
-                ts.generateTitleSheet(pd, value);
+                ts.generateTitleSheet(pd, format);
             }
 
 
@@ -373,15 +373,15 @@ namespace QuasaNor
         /// Maps 1 to "A" and 26 to "Z". Values above 26 come back as digits, e.g. 27 gives "27".
         /// Zero or less throws IndexOutOfRangeException.
         /// </summary>
-        private string Alphabetic(Int32 s)
+        private string Alphabetic(Int32 n)
         {
-            var q = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+            var letters = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
-            if (s > 26)
+            if (n > 26)
             {
-                return s.ToString();
+                return n.ToString();
             }
-            return q[s-1].ToString();
+            return letters[n-1].ToString();
         }
 
         /// <summary>
@@ -397,11 +397,11 @@ namespace QuasaNor
             Collection<dialogPart> linesToPlace = new Collection<dialogPart>();
             bool newBlock = true;
             dialogPart currentDialog = new dialogPart();
-            foreach (C1.C1Preview.RenderParagraph r3 in formattedParagraphs)
+            foreach (C1.C1Preview.RenderParagraph paragraph in formattedParagraphs)
             {
-                if (r3.Text.Length > 0)
+                if (paragraph.Text.Length > 0)
                 {
-                    r3.Style.LineSpacing = 150F;
+                    paragraph.Style.LineSpacing = 150F;
 
                     if (newBlock == true)
                     {
@@ -410,15 +410,15 @@ namespace QuasaNor
                         currentDialog = new dialogPart();
                         newBlock = false;
                     }
-                    if (r3.Text.StartsWith("("))
+                    if (paragraph.Text.StartsWith("("))
                     {
-                        currentDialog.stageDirection = r3;
+                        currentDialog.stageDirection = paragraph;
 
 
                     }
                     else
                     {
-                        currentDialog.dialog = r3;
+                        currentDialog.dialog = paragraph;
                         linesToPlace.Add(currentDialog);
                         newBlock = true;
 
@@ -507,12 +507,12 @@ namespace QuasaNor
                         // Looks at the last block in the body. If it is a table holding a table in
                         // row 2, "(MORE)" is written into that table and this block gets
                         // "(CONT'D)".
-                        var pagesInDoc = pd.Pages[pageNumberBeforeSplit - 1].Document.Body.Children;
-                        var cellBeforeSplit = pagesInDoc[pagesInDoc.Count - 1];
+                        var bodyBlocks = pd.Pages[pageNumberBeforeSplit - 1].Document.Body.Children;
+                        var blockBeforeSplit = bodyBlocks[bodyBlocks.Count - 1];
 
-                        if (cellBeforeSplit is C1.C1Preview.RenderTable)
+                        if (blockBeforeSplit is C1.C1Preview.RenderTable)
                         {
-                            C1.C1Preview.RenderTable renderTableBeforeSplit = (C1.C1Preview.RenderTable)cellBeforeSplit;
+                            C1.C1Preview.RenderTable renderTableBeforeSplit = (C1.C1Preview.RenderTable)blockBeforeSplit;
                             var renderObjectBeforeSplit = renderTableBeforeSplit.Cells[2, 0].RenderObject;
                             if (renderObjectBeforeSplit is C1.C1Preview.RenderTable)
                             {
@@ -619,14 +619,14 @@ namespace QuasaNor
 
             // One paragraph per row in column 1. Column 0 is the left indent.
             int currentCellRow = 0; // in top left by default
-            foreach (C1.C1Preview.RenderParagraph r3 in formattedParagraphs)
+            foreach (C1.C1Preview.RenderParagraph paragraph in formattedParagraphs)
             {
                 // A null paragraph ends the method without rendering any of the direction.
-                if (r3 == null)
+                if (paragraph == null)
                 {
                     return;
                 }
-                renderStageDirectionContainer.Cells[currentCellRow, 1].RenderObject = r3;
+                renderStageDirectionContainer.Cells[currentCellRow, 1].RenderObject = paragraph;
                 currentCellRow++;
             }
             pd.RenderBlock(renderStageDirectionContainer);
@@ -638,9 +638,9 @@ namespace QuasaNor
         {
             // A single space renders one empty line. The layout uses it as vertical spacing
             // everywhere.
-            var RT = new C1.C1Preview.RenderText(pd);
-            RT.Text = " ";
-            pd.RenderBlock(RT);
+            var blank = new C1.C1Preview.RenderText(pd);
+            blank.Text = " ";
+            pd.RenderBlock(blank);
         }
 
         /// <summary>
@@ -650,13 +650,13 @@ namespace QuasaNor
         /// </summary>
         private string getParagraphList(string s)
         {
-            var unkindText = "";
+            var paragraphs = "";
             if (s != null && s.Contains("<Paragraph"))
             {
-                unkindText = s.Substring(s.IndexOf("<Paragraph"));
-                unkindText = unkindText.Substring(0, unkindText.LastIndexOf("</Paragraph>") + 12);
+                paragraphs = s.Substring(s.IndexOf("<Paragraph"));
+                paragraphs = paragraphs.Substring(0, paragraphs.LastIndexOf("</Paragraph>") + 12);
             }
-            return unkindText;
+            return paragraphs;
         }
     }
 }

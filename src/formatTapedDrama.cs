@@ -108,19 +108,19 @@ namespace QuasaNor
         {
 
             renderFormattedText rft = new renderFormattedText(dialog, fontName, int.Parse(fontSize), false, false, false, true, false, dialogPageBreaking);
-            System.Collections.ObjectModel.Collection<RenderParagraph> testPara = rft.formattedParagraph;
+            System.Collections.ObjectModel.Collection<RenderParagraph> paragraphs = rft.formattedParagraph;
             int paraCount = 1;
-            RenderTable test = new RenderTable();
+            RenderTable rt = new RenderTable();
             // Rows may split across pages when a speech is taller than the space left.
-            test.RowsSplitBehavior = SplitBehaviorEnum.SplitIfNeeded;
-            test.Cols[0].Width = characterNameLeftMargin + "in";
-            test.Cells[0, 1].Text = characterName + ":";
-            test.Cells[0, 1].Style.FontBold = true;
-            test.Cells[0, 1].Style.FontUnderline = true;
+            rt.RowsSplitBehavior = SplitBehaviorEnum.SplitIfNeeded;
+            rt.Cols[0].Width = characterNameLeftMargin + "in";
+            rt.Cells[0, 1].Text = characterName + ":";
+            rt.Cells[0, 1].Style.FontBold = true;
+            rt.Cells[0, 1].Style.FontUnderline = true;
 
-            foreach (RenderParagraph paragraph in testPara)
+            foreach (RenderParagraph paragraph in paragraphs)
             {
-                test.Cells[paraCount, 1].RenderObject = paragraph;
+                rt.Cells[paraCount, 1].RenderObject = paragraph;
                 paraCount++;
             }
 
@@ -131,10 +131,10 @@ namespace QuasaNor
             double availableHeight = pd.AvailableBlockFlowHeight;
             // Uses the same 1/300-inch assumption and 0.5 inch reserve as the UK stage layout.
             double availableInches = availableHeight / 300;
-            pd.Body.Children.Add(test);
-            SizeD neededSize = test.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
+            pd.Body.Children.Add(rt);
+            SizeD neededSize = rt.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
             // Out of the body again, so that RenderBlock places it once.
-            pd.Body.Children.Remove(test);
+            pd.Body.Children.Remove(rt);
             double neededHeight = neededSize.Height;
             double neededInches = neededHeight / 300;
             // If the speech does not fit, a page break is inserted and the whole speech moves to
@@ -144,11 +144,11 @@ namespace QuasaNor
                 RenderEmpty renderEmpty = new RenderEmpty();
                 renderEmpty.BreakBefore = C1.C1Preview.BreakEnum.Page;
                 pd.RenderBlock(renderEmpty);
-                pd.RenderBlock(test);
+                pd.RenderBlock(rt);
             }
             else
             {
-                pd.RenderBlock(test);
+                pd.RenderBlock(rt);
             }
             formatBlank(pd);
         }
@@ -162,22 +162,22 @@ namespace QuasaNor
             {
                 transition = transition + ":";
             }
-            RenderTable test = new RenderTable();
-            test.Cols[0].Width = leftMargin + "in";
-            test.Cells[0, 1].Text = transition;
-            pd.RenderBlock(test);
+            RenderTable rt = new RenderTable();
+            rt.Cols[0].Width = leftMargin + "in";
+            rt.Cells[0, 1].Text = transition;
+            pd.RenderBlock(rt);
         }
 
         private void formatSceneHeader(C1PrintDocument pd, string location, string sceneHeader, string TOD, string fontName, string fontSize, string leftMargin, string actstart, int sceneNumber)
         {
             // Scene 3, "INT", "KITCHEN", "NIGHT" gives "SC3. INT. KITCHEN - NIGHT". Null parts
             // concatenate as empty text.
-            string testStr = "SC" + sceneNumber + ". " + location + ". " + sceneHeader + " - " + TOD;
-            RenderTable test = new RenderTable(pd);
-            test.Style.FontUnderline = true;
-            test.Style.FontBold = true;
-            test.Cols[0].Width = leftMargin + "in";
-            test.Cells[0, 1].Text = testStr;
+            string heading = "SC" + sceneNumber + ". " + location + ". " + sceneHeader + " - " + TOD;
+            RenderTable rt = new RenderTable(pd);
+            rt.Style.FontUnderline = true;
+            rt.Style.FontBold = true;
+            rt.Cols[0].Width = leftMargin + "in";
+            rt.Cells[0, 1].Text = heading;
 
             // Scene 1 stays on the current page, and every later scene starts a new page.
             if (sceneNumber > 1)
@@ -187,7 +187,7 @@ namespace QuasaNor
                 pd.RenderBlock(renderEmpty);
             }
             formatBlank(pd);
-            pd.RenderBlock(test);
+            pd.RenderBlock(rt);
             formatBlank(pd);
         }
 
@@ -197,18 +197,18 @@ namespace QuasaNor
         private void formatStageDirection(C1PrintDocument pd, string sceneDirection, string fontName, string fontSize, string leftMargin)
         {
             renderFormattedText rft = new renderFormattedText(sceneDirection, fontName, int.Parse(fontSize), false, false, true, true, false, "none");
-            System.Collections.ObjectModel.Collection<RenderParagraph> testPara = rft.formattedParagraph;
-            RenderTable test;
-            foreach (RenderParagraph paragraph in testPara)
+            System.Collections.ObjectModel.Collection<RenderParagraph> paragraphs = rft.formattedParagraph;
+            RenderTable rt;
+            foreach (RenderParagraph paragraph in paragraphs)
             {
-                test = new RenderTable(3, 1);
-                test.Cols[0].Width = leftMargin + "in";
+                rt = new RenderTable(3, 1);
+                rt.Cols[0].Width = leftMargin + "in";
                 if (paragraph is RenderParagraph)
-                    test.Cells[0, 1].RenderObject = paragraph;
+                    rt.Cells[0, 1].RenderObject = paragraph;
                 else
                     return;
 
-                pd.RenderBlock(test);
+                pd.RenderBlock(rt);
             }
             formatBlank(pd);
         }

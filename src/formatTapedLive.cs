@@ -331,14 +331,14 @@ namespace QuasaNor
                 pd.Body.Children.Add(rt);
 
                 // see how big it is
-                SizeD esz = rt.CalcSize(new Unit(pageWidth, pageSettings.Width.Units), Unit.Auto);//Width == pw - ml - mr, Height == Auto
+                SizeD size = rt.CalcSize(new Unit(pageWidth, pageSettings.Width.Units), Unit.Auto);//Width == pw - ml - mr, Height == Auto
                 // take it off again, so that RenderBlock places it once
                 pd.Body.Children.Remove(rt);
                 // This is the height of rt laid out at the usable width. Half an inch is kept
                 // free: a 3.8 in part with 4.2 in left moves to the next page, since 4.3 > 4.2.
-                Double sH = esz.Height;
+                Double sceneHeight = size.Height;
 
-                double sceneHeightInches = sH / 300.0; //300 = dpi
+                double sceneHeightInches = sceneHeight / 300.0; //300 = dpi
 
                 // if the dialog part plus half an inch would go beyond the bottom margin,
                 // mark the previous part with (MORE) and continue the dialog on a new page
@@ -352,13 +352,13 @@ namespace QuasaNor
                     RenderObject lastObject = pd.Pages[currPageNo - 1].Document.Body.Children[pd.Pages[currPageNo - 1].Document.Body.Children.Count - 1];
                     if (lastObject is RenderTable)
                     {
-                        RenderTable tableTwo = (RenderTable)lastObject;
-                        RenderObject baby = tableTwo.Cells[3, 0].RenderObject;
+                        RenderTable lastTable = (RenderTable)lastObject;
+                        RenderObject moreRow = lastTable.Cells[3, 0].RenderObject;
                         // Only a previous dialogue table has a table in row 3. After a stage
                         // direction or heading, the name stays without (CONT'D).
-                        if (baby is RenderTable)
+                        if (moreRow is RenderTable)
                         {
-                            RenderTable nestedTable = (RenderTable)baby;
+                            RenderTable nestedTable = (RenderTable)moreRow;
                             nestedTable.Cells[0, 1].Text = "(MORE)";
                             rt0.Cells[0, 1].Text = characterName + " (CONT'D)";
                         }
@@ -401,14 +401,14 @@ namespace QuasaNor
         {
             // For example, "INT", "KITCHEN" and "DAY" give "INT. KITCHEN - DAY".
             string fullHeading = location + ". " + sceneHeader + " - " + TOD;
-            RenderTable ACTTable = new RenderTable(pd);
-            ACTTable.Style.FontName = fontName;
-            ACTTable.Style.FontSize = Int32.Parse(fontSize);
-            ACTTable.Style.FontUnderline = true;
+            RenderTable headingTable = new RenderTable(pd);
+            headingTable.Style.FontName = fontName;
+            headingTable.Style.FontSize = Int32.Parse(fontSize);
+            headingTable.Style.FontUnderline = true;
 
-            ACTTable.Cols[0].Width = new Unit(leftMargin + "in");
-            ACTTable.Cells[0, 1].Text = fullHeading;
-            pd.RenderBlock(ACTTable);
+            headingTable.Cols[0].Width = new Unit(leftMargin + "in");
+            headingTable.Cells[0, 1].Text = fullHeading;
+            pd.RenderBlock(headingTable);
             formatBlank(pd);
         }
         private void formatStageDirection(C1PrintDocument pd, string sceneDirection, string fontName, string fontSize, string leftMargin, string rightMargin)

@@ -179,13 +179,13 @@ namespace QuasaNor
 
             private void formatSceneHeader(C1PrintDocument pd, string location, string sceneHeader, string TOD, string fontName, string fontSize, string leftMargin, string actstart, int sceneNumber)
         {
-            string s = "SCENE " + sceneNumber + ". " + location + ". " + sceneHeader + " - " + TOD;
+            string heading = "SCENE " + sceneNumber + ". " + location + ". " + sceneHeader + " - " + TOD;
 
             RenderTable sceneHeaderRt = new RenderTable(pd);
             sceneHeaderRt.Style.FontUnderline = true;
             sceneHeaderRt.Style.FontBold = true;
             sceneHeaderRt.Cols[0].Width = leftMargin + "in";
-            sceneHeaderRt.Cells[0, 1].Text = s;
+            sceneHeaderRt.Cells[0, 1].Text = heading;
 
             // Every scene after the first starts on a new page.
             if (sceneNumber > 1)

@@ -153,7 +153,7 @@ namespace QuasaNor
         {
        
             renderFormattedText rft = new renderFormattedText(dialog, fontName, int.Parse(fontSize), false, false, false, true, false, dialogPageBreaking);
-            System.Collections.ObjectModel.Collection<RenderParagraph> testPara = rft.formattedParagraph;
+            System.Collections.ObjectModel.Collection<RenderParagraph> paragraphs = rft.formattedParagraph;
             
 
            System.Collections.ObjectModel.Collection<dialogPart> dialogParts = new System.Collections.ObjectModel.Collection<dialogPart>();           
@@ -161,24 +161,24 @@ namespace QuasaNor
 
            int currentPage = pd.CurrentPage.PageNo;
 
-            foreach (RenderParagraph paragraph in testPara)
+            foreach (RenderParagraph paragraph in paragraphs)
             {
                 // Column 0 is the indent, column 1 holds the name and is dialogLeftMargin wide,
                 // and column 2 holds the dialogue text.
-                RenderTable test = new RenderTable(3, 3);
-                test.Cols[0].Width = characterNameLeftMargin + "in";
-                test.Cols[1].Width = dialogLeftMargin + "in";
-                test.ColumnSizingMode = TableSizingModeEnum.Auto;
+                RenderTable rt = new RenderTable(3, 3);
+                rt.Cols[0].Width = characterNameLeftMargin + "in";
+                rt.Cols[1].Width = dialogLeftMargin + "in";
+                rt.ColumnSizingMode = TableSizingModeEnum.Auto;
 
-                test.SplitVertBehavior = SplitBehaviorEnum.SplitIfNeeded;
+                rt.SplitVertBehavior = SplitBehaviorEnum.SplitIfNeeded;
  
                 // IndexOf finds the first matching paragraph, so this test relies on each
                 // paragraph object appearing once in the collection.
-                if(testPara.IndexOf(paragraph) == 0 && characterName != lastCharacter)
+                if(paragraphs.IndexOf(paragraph) == 0 && characterName != lastCharacter)
                 {
-                    test.Cells[0, 1].Text = characterName + ":";
+                    rt.Cells[0, 1].Text = characterName + ":";
                 }
-                test.Cells[0, 2].RenderObject = paragraph;
+                rt.Cells[0, 2].RenderObject = paragraph;
 
                 
                 int pageNo = pd.CurrentPage.PageNo;
@@ -190,9 +190,9 @@ namespace QuasaNor
                 double availableInches = availableHeight / 300;
                 // The table is added to the body only so CalcSize can measure it with the document
                 // styles. It is removed again before RenderBlock places it.
-                pd.Body.Children.Add(test);
-                SizeD neededSize = test.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
-                pd.Body.Children.Remove(test);
+                pd.Body.Children.Add(rt);
+                SizeD neededSize = rt.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
+                pd.Body.Children.Remove(rt);
                 double neededHeight = neededSize.Height;
                 double neededInches = neededHeight / 300;
                 // Keeps a 0.5 inch reserve. If a block needs 1.2in and 1.6in is available, then
@@ -201,19 +201,19 @@ namespace QuasaNor
                 {
                     // A moved paragraph always shows the speaker name, even when the same
                     // character continues.
-                    test.Cells[0, 1].Text = characterName + ":";
+                    rt.Cells[0, 1].Text = characterName + ":";
                     RenderObject ro = pd.Pages[pageNo - 1].Document.Body.Children[pd.Pages[pageNo - 1].Document.Body.Children.Count - 1];
                     // When the last body block is a table, the moved paragraph is labelled
                     // "(CONT'D)" after the name and gets "(MORE)" in the row below.
                     if(ro is RenderTable)
                     {
-                        RenderTable rt = (RenderTable)ro;
-                        RenderObject rtt = rt.Cells[3, 0].RenderObject;
+                        RenderTable lastTable = (RenderTable)ro;
+                        RenderObject moreRow = lastTable.Cells[3, 0].RenderObject;
                         if(ro is RenderTable)
                         {
-                            RenderTable rth = (RenderTable)rtt;
-                            test.Cells[1, 1].Text = "(MORE)";
-                            test.Cells[0, 1].Text = characterName + ": (CONT'D)";
+                            RenderTable moreTable = (RenderTable)moreRow;
+                            rt.Cells[1, 1].Text = "(MORE)";
+                            rt.Cells[0, 1].Text = characterName + ": (CONT'D)";
 
                         }
                      }
@@ -222,12 +222,12 @@ namespace QuasaNor
                     renderEmpty.BreakAfter = C1.C1Preview.BreakEnum.Page;
                     pd.RenderBlock(renderEmpty);
                     formatBlank(pd);
-                    pd.RenderBlock(test);
+                    pd.RenderBlock(rt);
                     currentPage = pd.CurrentPage.PageNo;
                 }
                 else
                 {
-                    pd.RenderBlock(test);
+                    pd.RenderBlock(rt);
                 }
             }
             // One blank line follows every speech.
@@ -241,12 +241,12 @@ namespace QuasaNor
         private void formatTransition(C1PrintDocument pd, string transition, string fontName, string fontSize, string leftMargin, C1.C1Preview.AlignHorzEnum alignHorzEnum)
         {
             formatBlank(pd);           
-            RenderTable test = new RenderTable();
-            test.Cols[0].Width = leftMargin + "in";
-            test.Cols[1].Style.TextAlignHorz = alignHorzEnum;
+            RenderTable rt = new RenderTable();
+            rt.Cols[0].Width = leftMargin + "in";
+            rt.Cols[1].Style.TextAlignHorz = alignHorzEnum;
 
-                test.Cells[0, 1].Text = transition;
-                pd.RenderBlock(test);
+                rt.Cells[0, 1].Text = transition;
+                pd.RenderBlock(rt);
          }
 
         /// <summary>
@@ -256,19 +256,19 @@ namespace QuasaNor
         private void formatSceneHeader(C1PrintDocument pd, int actNum, int sceneNum, string fontName, string fontSize, string actNumberLeftMargin, string sceneNumberLeftMargin)
         {
 
-            RenderTable test = new RenderTable();
-            test.Cols[0].Width = actNumberLeftMargin + "in";
-            test.Cols[1].Width = sceneNumberLeftMargin + "in";
+            RenderTable rt = new RenderTable();
+            rt.Cols[0].Width = actNumberLeftMargin + "in";
+            rt.Cols[1].Width = sceneNumberLeftMargin + "in";
 
-            test.Cells[0, 1].Text = "ACT " + RomanNumeral(actNum);
-            test.Cells[0, 2].Text = "SCENE " + sceneNum;
+            rt.Cells[0, 1].Text = "ACT " + RomanNumeral(actNum);
+            rt.Cells[0, 2].Text = "SCENE " + sceneNum;
             if(actNum != 1 || sceneNum != 1)
             {
                 RenderEmpty renderEmpty = new RenderEmpty();
                 renderEmpty.BreakBefore = C1.C1Preview.BreakEnum.Page;
                 pd.RenderBlock(renderEmpty);
             }   
-            pd.RenderBlock(test);
+            pd.RenderBlock(rt);
             formatBlank(pd);
         } 
 
@@ -353,21 +353,21 @@ namespace QuasaNor
         private void formatStageDirection(C1PrintDocument pd, string sceneDirection, string fontName, string fontSize, string leftMargin)
         {
             renderFormattedText rft = new renderFormattedText(sceneDirection, fontName, int.Parse(fontSize), false, false, true, false, false, "none");
-            System.Collections.ObjectModel.Collection<RenderParagraph> testPara = rft.formattedParagraph;
-            RenderTable test;
+            System.Collections.ObjectModel.Collection<RenderParagraph> paragraphs = rft.formattedParagraph;
+            RenderTable rt;
 
-            foreach(RenderParagraph paragraph in testPara)
+            foreach(RenderParagraph paragraph in paragraphs)
             
             {
-                 test = new RenderTable(3, 1);
-                test.Cols[0].Width = leftMargin + "in";
+                 rt = new RenderTable(3, 1);
+                rt.Cols[0].Width = leftMargin + "in";
                 if (paragraph is RenderParagraph)
-                    test.Cells[0, 1].RenderObject = paragraph;
+                    rt.Cells[0, 1].RenderObject = paragraph;
                 else
                   
                     return;
 
-                pd.RenderBlock(test);
+                pd.RenderBlock(rt);
             }
             formatBlank(pd); 
    

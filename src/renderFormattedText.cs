@@ -79,11 +79,11 @@ namespace QuasaNor
         {
             RenderParagraph renPara = new RenderParagraph();
             Paragraph xPara = Para;
-            foreach (System.Windows.Documents.Inline ilne in xPara.Inlines)
+            foreach (System.Windows.Documents.Inline inline in xPara.Inlines)
             {
-                if (ilne is System.Windows.Documents.Run)
+                if (inline is System.Windows.Documents.Run)
                 {
-                    System.Windows.Documents.Run run = (System.Windows.Documents.Run)ilne;
+                    System.Windows.Documents.Run run = (System.Windows.Documents.Run)inline;
 
                     System.Drawing.FontStyle fontStyle = System.Drawing.FontStyle.Regular;
 
@@ -111,14 +111,14 @@ namespace QuasaNor
                 }
                 // Only one level of Span is walked. Runs in nested spans, and inlines other than
                 // Run or Span, are dropped.
-                if (ilne is System.Windows.Documents.Span)
+                if (inline is System.Windows.Documents.Span)
                 {
-                    System.Windows.Documents.Span run = (System.Windows.Documents.Span)ilne;
-                    foreach (System.Windows.Documents.Inline ilneSpan in run.Inlines)
+                    System.Windows.Documents.Span span = (System.Windows.Documents.Span)inline;
+                    foreach (System.Windows.Documents.Inline spanInline in span.Inlines)
                     {
-                        if (ilneSpan is System.Windows.Documents.Run)
+                        if (spanInline is System.Windows.Documents.Run)
                         {
-                            System.Windows.Documents.Run runSpan = (System.Windows.Documents.Run)ilneSpan;
+                            System.Windows.Documents.Run runSpan = (System.Windows.Documents.Run)spanInline;
 
 
 
