@@ -6,10 +6,7 @@ namespace QuasaNor
     {
         public ObservableCollection<CastMember> GetCast()
         {
-            ObservableCollection<CastMember> castList = App.CastList;
-
-            
-            return castList;
+            return App.CastList;
              
             
         }

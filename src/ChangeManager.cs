@@ -17,13 +17,8 @@ namespace QuasaNor
         /// </summary>
         public void clear()
         {
-          Stack<changeUnit> undo = new Stack<changeUnit>();
-          undo = App.undoBuffer;
-          undo.Clear();
-
-          Stack<changeUnit> redo = new Stack<changeUnit>();
-          redo = App.redoBuffer;
-          redo.Clear();
+          App.undoBuffer.Clear();
+          App.redoBuffer.Clear();
         }
         /// <summary>
         /// The last entry pushed is the first one undone. ScenePart is a class, so the entry keeps
@@ -35,9 +30,7 @@ namespace QuasaNor
             cu.Action = action;
             cu.Index = index;
             cu.ScenePart = sp;
-            Stack<changeUnit> undoBuffer = new Stack<changeUnit>();
-            undoBuffer = App.undoBuffer;
-            undoBuffer.Push(cu);
+            App.undoBuffer.Push(cu);
         }
 
         public void addRedo(String action, int index, ScenePart sp)
@@ -46,9 +39,7 @@ namespace QuasaNor
             cu.Action = action;
             cu.Index = index;
             cu.ScenePart = sp;
-            Stack<changeUnit> redoBuffer = new Stack<changeUnit>();
-            redoBuffer = App.redoBuffer;
-            redoBuffer.Push(cu);
+            App.redoBuffer.Push(cu);
         }
  
     }

@@ -10,8 +10,7 @@ namespace QuasaNor
         /// </summary>
         public ObservableCollection<FreeNote> GetFreeNotes ()
         {
-            ObservableCollection<FreeNote> c = App.FreeNotes;
-            return c;
+            return App.FreeNotes;
         }
     }
 }

@@ -48,8 +48,7 @@ namespace QuasaNor
         {
             // Hands back whatever App.currentFileGlobals holds when called; this class keeps no
             // state of its own.
-            FileGlobals fg = App.currentFileGlobals;
-            return fg;
+            return App.currentFileGlobals;
         }
     }
 

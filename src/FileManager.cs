@@ -172,10 +172,6 @@ namespace QuasaNor
             string[] lines;
             string dat, str;
 
-            // The value is read but the layout below does not depend on it. Every 2.0 file is
-            // parsed the same way.
-            String ft = getTag(s, "<fileformat>");             // will be 2.0 or later
-
             //
             //  Clean start
             //
@@ -230,15 +226,12 @@ namespace QuasaNor
             // get treatment
 
             treatment t = App.Treatment;
-            C1RichTextBox rtbTreatment = (C1RichTextBox)Application.Current.MainWindow.FindName("rtbTreatment");
-            String dt;
 
             // If the file has no treatment element, the existing treatment text is left as it is
             // rather than cleared.
             if (s.Contains("<treatment>"))
             {
-                dt = getTag(s, "<treatment>");
-                t.Text = dt;
+                t.Text = getTag(s, "<treatment>");
             }
 
 
@@ -512,7 +505,6 @@ namespace QuasaNor
                                 // added, because directions are typed inside the dialog itself.
                                 if (lineDir.Length > 1)
                                 {
-                                    String dir = "(" + lineDir + ")";   // no longer add brackets here, since they are typed with each scene
                                     string rbD = header + dial + "</Section>";
                                     sp.Dialog = rbD;
                                 }
@@ -1741,7 +1733,6 @@ namespace QuasaNor
 
             TextRange tr = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
 
-            FlowDocument doc = rtb.Document;
             BlockCollection bc = rtb.Document.Blocks;
             Section section = new Section();
             // Every paragraph is moved into the new Section; blocks of other kinds are left out.

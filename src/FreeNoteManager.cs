@@ -37,7 +37,6 @@ namespace QuasaNor
                 { 
                     FreeNote fNote = new FreeNote();
                     string strNote = substring;
-                    string strtagtemp = string.Empty;
                     Brush bg = Brushes.AntiqueWhite;
                     if (substring.Contains("<background>"))
 

@@ -46,9 +46,6 @@ namespace QuasaNor
             // Empty input returns an empty string at once, with no conversion and no use of the
             // slider.
             if (ContainingXaml.Length == 0) return "";
-            
-            int lastIndexFound;
-            lastIndexFound = 0;
 
             //CONVERT XAML TO RTF
             System.Windows.Forms.RichTextBox rtfBox = new System.Windows.Forms.RichTextBox();
@@ -133,8 +130,7 @@ namespace QuasaNor
     {
         public System.Collections.ObjectModel.ObservableCollection<ScenePart> GetScript()
         {
-            var cscript = App.CurrentScript;
-            return cscript;
+            return App.CurrentScript;
         }
     }
 
@@ -303,8 +299,7 @@ namespace QuasaNor
         public userSettings getSettings()
         {
             // A new userSettings is built on every call; nothing is cached here.
-            var _userSettings = new userSettings();
-            return _userSettings;
+            return new userSettings();
         }
     }
 

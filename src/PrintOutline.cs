@@ -29,11 +29,8 @@ namespace QuasaNor
         /// </summary>
         public C1PrintDocument Preview(string pType, string fName, PrintDocumentViewer dv)
         {
-            Canvas pc = new Canvas();
-            Canvas cFindCanvasPreview = (Canvas)Application.Current.MainWindow.FindName("PreviewCanvas");
-            pc = (Canvas)cFindCanvasPreview;
+            Canvas pc = (Canvas)Application.Current.MainWindow.FindName("PreviewCanvas");
             pc.Visibility = Visibility.Visible;
-            C1PageSettings ps = new C1PageSettings();
 
             C1PrintDocument pd = new C1PrintDocument();
             switch (pType)
@@ -76,11 +73,10 @@ namespace QuasaNor
             // The document is finished before its page sequence is handed to the viewer.
             pd.EndDoc();
             dv.Document = pd.FixedDocumentSequence;
-            PrinterSettings pdI = new PrinterSettings();
-            PrinterSettings ps2 = pdI.DefaultPageSettings.PrinterSettings;
-            ps2.PrintRange = PrintRange.Selection;
-            pdI.MinimumPage = 1;
-            pdI.MaximumPage = pd.Pages.MaxPageNo;    
+            PrinterSettings ps = new PrinterSettings();
+            ps.DefaultPageSettings.PrinterSettings.PrintRange = PrintRange.Selection;
+            ps.MinimumPage = 1;
+            ps.MaximumPage = pd.Pages.MaxPageNo;    
       
             return pd;
         }

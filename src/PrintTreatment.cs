@@ -21,13 +21,8 @@ namespace QuasaNor
                                 string docname
                                 )
         {
-            Canvas c = new Canvas();
-            Canvas c1 = (Canvas)System.Windows.Application.Current.MainWindow.FindName("PreviewCanvas");
-            c = c1;
+            Canvas c = (Canvas)System.Windows.Application.Current.MainWindow.FindName("PreviewCanvas");
             c.Visibility = Visibility.Visible;
-
-            C1PageSettings psc = new C1PageSettings();
-
 
             // build our example document
 

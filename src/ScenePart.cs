@@ -88,7 +88,7 @@ namespace QuasaNor
                   {
                       if (this.CurrentIndex == 0) 
                       {
-                          FileGlobals fileGlobals = (FileGlobals)App.currentFileGlobals;
+                          FileGlobals fileGlobals = App.currentFileGlobals;
                           fileGlobals.NeedsSave = true;
                       }
                   }

@@ -56,8 +56,8 @@ namespace QuasaNor
         
         }
         /// <summary>
-        /// App.currentFileGlobals must be a non-null FileGlobals, otherwise the cast or the
-        /// assignment throws. NeedsSave is set even when no one subscribes to the event.
+        /// App.currentFileGlobals must not be null, otherwise the assignment throws. NeedsSave is
+        /// set even when no one subscribes to the event.
         /// </summary>
         public void onPropertyChanged(PropertyChangedEventArgs e)
         {
@@ -66,7 +66,7 @@ namespace QuasaNor
             {
                 PropertyChanged(this, e);
             }
-            FileGlobals fileGlobals = (FileGlobals)App.currentFileGlobals;
+            FileGlobals fileGlobals = App.currentFileGlobals;
 
             fileGlobals.NeedsSave = true;
         }

@@ -9,9 +9,7 @@ namespace QuasaNor
         {
             // Returns the shared App.TODs itself, not a copy, so changes reach the application
             // data.
-            Dictionary<String,String> t=new Dictionary<String,String>();
-            t = App.TODs;
-            return t;
+            return App.TODs;
         }
     }
 }

@@ -11,11 +11,7 @@ namespace QuasaNor
         /// </summary>
         public Dictionary<string, string> GetTitles()
         {
-            Dictionary<string, string> titles = new Dictionary<string, string>();
-
-            titles = App.Titles;
-
-            return titles;
+            return App.Titles;
         }
     }
 }

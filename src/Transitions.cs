@@ -11,10 +11,7 @@ namespace QuasaNor
         public  Dictionary<String, String> GetTransitions()
         {
          
-            Dictionary<string, string> transitions = new Dictionary<string,string>();
-            transitions = App.Transitions;
-                                                       
-            return transitions;
+            return App.Transitions;
 
 
 

@@ -3,12 +3,11 @@ namespace QuasaNor
     class currentScriptMetaData
     {
         /// <summary>
-        /// Returns the metadata held on App, cast to ScriptMetaData.
+        /// Returns the metadata held on App.
         /// </summary>
         public ScriptMetaData getSettings()
         {
-            ScriptMetaData c = (ScriptMetaData)App.MetaData;
-            return c;
+            return App.MetaData;
         }
     }
 }

@@ -10,8 +10,7 @@ namespace QuasaNor
         /// </summary>
         public treatment getValue()
         {
-            treatment t = App.Treatment;
-            return t;
+            return App.Treatment;
         }
 
     }

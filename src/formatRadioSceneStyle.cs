@@ -81,13 +81,11 @@ namespace QuasaNor
 
            string lastCharacter = string.Empty;
 
-            int currentPart = -1;
-
             // Counts Scene Header parts only, so the third header prints "SCENE 3.".
             int currentScene =0;
         
             foreach (ScenePart sp in ScriptParts )
-            {currentPart++;
+            {
                 switch (sp.Type)
                 {
                     case "Scene Header":
@@ -156,8 +154,7 @@ namespace QuasaNor
                 renderFormattedText rfText = new renderFormattedText(dialog, fontName, int.Parse(fontSize), false, false, false, false, false, dialogPageBreaking);
                 
 
-                Collection<RenderParagraph> fp  = new Collection<RenderParagraph>();
-                fp = rfText.formattedParagraph;
+                Collection<RenderParagraph> fp = rfText.formattedParagraph;
 
 
                 foreach (RenderParagraph p in fp)
@@ -201,13 +198,13 @@ namespace QuasaNor
                             // Heights are divided by 300; if the table plus half a unit exceeds
                             // the space left it moves to a new page, e.g. 600 left is 2 and a
                             // 500-high table gives 2.17.
-                            double availableLines = (double)bodyHeight/ 300;
+                            double availableLines = bodyHeight/ 300;
                               // Added to the body so CalcSize can measure it at the body width
                               // between margins, then taken out so RenderBlock places it once.
                               pd.Body.Children.Add(rt);
                               SizeD size = rt.CalcSize(new Unit(bodyWidth, ps.Width.Units), Unit.Auto);
                               pd.Body.Children.Remove(rt);
-                            double addedObjectHeight= (double)size.Height/ 300;
+                            double addedObjectHeight= size.Height/ 300;
 
                             if (addedObjectHeight + .5 > availableLines)
                             {
@@ -331,8 +328,7 @@ namespace QuasaNor
                      renderFormattedText rfText = new renderFormattedText(sceneDirection, fontName, int.Parse(fontSize),true,false,true,true,false, "none");
                 
 
-                Collection<RenderParagraph> fp  = new Collection<RenderParagraph>();
-                fp = rfText.formattedParagraph;
+                Collection<RenderParagraph> fp = rfText.formattedParagraph;
 
                
 

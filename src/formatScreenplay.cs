@@ -34,7 +34,7 @@ namespace QuasaNor
             pd.PageLayout.PageSettings.BottomMargin = "0.5in";
 
             pd.Style.FontName = scriptFormat["fontName"];
-            pd.Style.FontSize = (float)int.Parse(scriptFormat["fontSize"]);
+            pd.Style.FontSize = int.Parse(scriptFormat["fontSize"]);
             // The font is set before StartDoc so that it applies to every block rendered
             // afterwards.
             pd.AllowNonReflowableDocs = true;
@@ -248,19 +248,19 @@ namespace QuasaNor
                 double freeHeight = pd.AvailableBlockFlowHeight;
                 // The free height is divided by 300, treating the value as 1/300-inch units. For
                 // example, 600 units is 2 in.
-                double freeHeightInch = (double)freeHeight / (double)300;
+                double freeHeightInch = freeHeight / 300;
 
                 // The table has to be in the body before CalcSize can measure it against the page
                 // width. It is taken out again so that RenderBlock places it once.
                 pd.Body.Children.Add(rtFormat);
                 SizeD sd = rtFormat.CalcSize(new Unit(pageWidth, ps.Width.Units), Unit.Auto);
                 pd.Body.Children.Remove(rtFormat);
-                double objHeight = sd.Height / (double)300;
+                double objHeight = sd.Height / 300;
 
                 // The 0.5 in added to the block's height is a margin. If the block would not fit
                 // in the remaining space, it is moved to a new page and a continuation is marked.
                 // For example, a 2.4 in block with 2.8 in free gives 2.9 > 2.8, so it breaks.
-                if ((double)objHeight + 0.5 > freeHeightInch)
+                if (objHeight + 0.5 > freeHeightInch)
                 {
                     // This resets the name to plain, so "(CONT'D)" appears only when the earlier
                     // block really was dialogue.
@@ -350,7 +350,7 @@ namespace QuasaNor
         {
             renderFormattedText rft = new renderFormattedText(sceneDirection, fontName, int.Parse(fontSize), false, false, false, false, false, "none");
 
-            Collection<RenderParagraph> rp = (Collection<RenderParagraph>)rft.formattedParagraph;
+            Collection<RenderParagraph> rp = rft.formattedParagraph;
 
             foreach (RenderParagraph p in rp)
             {

@@ -159,12 +159,8 @@ namespace QuasaNor
                 }
 
                 {
-                	var tagType = -1;
-                	
                 	foreach (ScenePart p in fullScript)
                 	{
-                    tagType++;
-
                     switch (p.Type)
                     {
                         case "Scene Header":
@@ -249,8 +245,7 @@ namespace QuasaNor
                 {
                                 // The end marker names the last act number reached. If the script
                                 // holds only a teaser, that number is 0.
-                                var writeActEndTrailer = addEndMarker;
-                                if (writeActEndTrailer != null && writeActEndTrailer == true) { // add end of show/act
+                                if (addEndMarker != null && addEndMarker == true) { // add end of show/act
                                     formatBlank(pd);
 
                                     // Row 1 holds a single space so the two marker lines stay one
@@ -295,8 +290,6 @@ namespace QuasaNor
         /// </summary>
         private void WriteTeaserHeader(C1.C1Preview.C1PrintDocument pd, string location, string sceneHeader, string TOD, string fontName, string fontSize, string leftMargin, string charactersInScene, int actNumber, int sceneNumber)
         {
-            var number = new numToWord(actNumber);
-
             var renderTitle = new C1.C1Preview.RenderTable();
             ScriptMetaData metaData = App.MetaData;
 
@@ -428,9 +421,6 @@ namespace QuasaNor
 
             {
 
-                // prepare render object
-                var pageNumberCurrent = pd.CurrentPage.PageNo;
-
                 // check space requirements to prevent page split
 
                 foreach (dialogPart singleDialog in linesToPlace)
@@ -496,7 +486,7 @@ namespace QuasaNor
 
                      var sizeDocument = textContainer.CalcSize(new C1.C1Preview.Unit(textWidth, pageSettings.Width.Units), C1.C1Preview.Unit.Auto);
                      pd.Body.Children.Remove(textContainer);
-                    var result = (double)(sizeDocument.Height) / 300;
+                    var result = sizeDocument.Height / 300;
 
                     // The 0.5 is a spare margin added to the measured height before comparing it
                     // with the space left.
@@ -533,9 +523,6 @@ namespace QuasaNor
 
                         //full textblock to next page
                         pd.RenderBlock(textContainer);
-
-
-                        var pagesInNewDoc = pd.CurrentPage.PageNo;
                     }
                     else
                     {

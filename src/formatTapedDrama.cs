@@ -50,13 +50,11 @@ namespace QuasaNor
             pd.RenderBlock(re);
             ObservableCollection<ScenePart> allParts = App.CurrentScript;
 
-            int units = -1;
             // Starts at 0 and increments before each header, so the first scene is SC1. There is
             // no act numbering in this format.
             int sceneNum = 0;
             foreach (ScenePart p in allParts)
             {
-                units++;
                 switch (p.Type)
                 {
                     case "Scene Header":

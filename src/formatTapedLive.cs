@@ -81,13 +81,11 @@ namespace QuasaNor
             }
 
             bool actEnded = false;
-            int sceneBreakerCount = -1;
             // Counts down so the first two Scene Headers get ActStart set; this writes into the
             // items of App.CurrentScript themselves.
             int sceneBreaker = 2;
             foreach (ScenePart sp in scenePartList)
             {
-                sceneBreakerCount++;
                 switch (sp.Type)
                 {
                     case "Scene Header":
@@ -209,7 +207,6 @@ namespace QuasaNor
                 RenderTable endOfActRenderTable = new RenderTable();
                 endOfActRenderTable.Style.FontName = vals["fontName"];
                 endOfActRenderTable.Style.FontSize = Int32.Parse(vals["fontSize"]);
-                numToWord actWord = new numToWord(actNumber);
                 endOfActRenderTable.Cells[0, 0].Style.TextAlignHorz = AlignHorzEnum.Center;
                 endOfActRenderTable.Cells[0, 0].Style.FontUnderline = true;
                 // The end marker text comes from the format settings and is centred and underlined
@@ -227,8 +224,6 @@ namespace QuasaNor
         private void formatDialogue(C1PrintDocument pd, string characterName, string dialog, string fontName, string fontSize, string characterNameLeftMargin, string parentheticalLeftMargin, string parentheticalRightMargin, string dialogLeftMargin, string dialogRightMargin, string dialogPageBreaking, String lastCharacter)
         {
             renderFormattedText rft = new renderFormattedText(dialog, fontName, Int32.Parse(fontSize), false, false, false, false, true, dialogPageBreaking);
-            Collection<RenderParagraph> paragGroup = rft.formattedParagraph;
-
             Collection<dialogPart> dialogs = new Collection<dialogPart>();
 
             Boolean lookingForDialogFirst = true;
@@ -260,9 +255,6 @@ namespace QuasaNor
                     }
                 }
             }
-
-            int currentPage = pd.CurrentPage.PageNo;
-
 
             foreach (dialogPart p in dialogs)
             {
@@ -373,7 +365,6 @@ namespace QuasaNor
 
                     // re-generate current scene part
                     pd.RenderBlock(rt);
-                    int currPageNoAfter = pd.CurrentPage.PageNo;
                 }
                 else
                 {

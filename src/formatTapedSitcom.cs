@@ -54,12 +54,9 @@ namespace QuasaNor
             pd.RenderBlock(blank);
 
             ObservableCollection<ScenePart> scriptToPrint = App.CurrentScript;
-            int n = -1;
             int sceneNumber = 0;
             foreach (ScenePart sp in scriptToPrint)
             {
-                n++;
-
                 switch (sp.Type)
                 {
                     case "Scene Header":

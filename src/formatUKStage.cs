@@ -159,8 +159,6 @@ namespace QuasaNor
            System.Collections.ObjectModel.Collection<dialogPart> dialogParts = new System.Collections.ObjectModel.Collection<dialogPart>();           
            dialogPart part = new dialogPart();
 
-           int currentPage = pd.CurrentPage.PageNo;
-
             foreach (RenderParagraph paragraph in paragraphs)
             {
                 // Column 0 is the indent, column 1 holds the name and is dialogLeftMargin wide,
@@ -223,7 +221,6 @@ namespace QuasaNor
                     pd.RenderBlock(renderEmpty);
                     formatBlank(pd);
                     pd.RenderBlock(rt);
-                    currentPage = pd.CurrentPage.PageNo;
                 }
                 else
                 {

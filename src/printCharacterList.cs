@@ -15,15 +15,12 @@ namespace QuasaNor
         /// </summary>
         public C1PrintDocument Preview(string pType, string fName, PrintDocumentViewer dv)
         {
-            Canvas myCanvas = new Canvas();
-            // myCanvas is replaced by the main window's PreviewCanvas, so that canvas is the one
-            // made visible. A missing name would give null and throw.
+            // The main window's PreviewCanvas is made visible. A missing name would give null and
+            // throw.
             Canvas displayCanvas = (Canvas)System.Windows.Application.Current.MainWindow.FindName("PreviewCanvas");
-            myCanvas = displayCanvas;
 
-            myCanvas.Visibility = System.Windows.Visibility.Visible;
+            displayCanvas.Visibility = System.Windows.Visibility.Visible;
 
-            C1PageSettings ps = new C1PageSettings();
             C1PrintDocument pd = new C1PrintDocument();
             switch (pType)
             {

@@ -17,13 +17,8 @@ namespace QuasaNor
          public C1.C1Preview.C1PrintDocument Preview(string fType, string pType, PrintDocumentViewer dv)
         {
 
-                Canvas c = new Canvas();
-                Canvas c1 = (Canvas)System.Windows.Application.Current.MainWindow.FindName("PreviewCanvas");
-                c = c1;
+                Canvas c = (Canvas)System.Windows.Application.Current.MainWindow.FindName("PreviewCanvas");
                 c.Visibility = Visibility.Visible;
-
-
-            C1PageSettings psc = new C1PageSettings();
 
 
             // build our example document
@@ -68,34 +63,34 @@ namespace QuasaNor
             {
                 case "screenplay":
                     
-                    formatScreenplay fs = new formatScreenplay(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatScreenplay(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "screenplayTV":
 
-                    formatScreenplayTV fstv = new formatScreenplayTV(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatScreenplayTV(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "radioscene":
 
-                    formatRadioSceneStyle frs = new formatRadioSceneStyle(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatRadioSceneStyle(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "tapeddrama":
 
-                    formatTapedDrama ftd = new formatTapedDrama(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatTapedDrama(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "ukstage":
-                    formatUKStage fus = new formatUKStage(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatUKStage(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "tapedsitcom":
-                    formatTapedSitcom fts = new formatTapedSitcom(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatTapedSitcom(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "tapedlive":
-                    formatTapedLive ftl = new formatTapedLive(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatTapedLive(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "threecam":
-                    formatTVThreeCamera ftvtc = new formatTVThreeCamera(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatTVThreeCamera(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
                 case "greendraft":
-                    formatGreenDraft fgd = new formatGreenDraft(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
+                    new formatGreenDraft(dv, pd, generateTitleSheet, pageNumberPosition, generateEndMarker, txtPageHeader.Text);
                     break;
             }
 
@@ -104,7 +99,7 @@ namespace QuasaNor
 
 
 
-            userSettings mysettings = App.globalUserSettings as userSettings;
+            userSettings mysettings = App.globalUserSettings;
             // The choices are saved before EndDoc, so they persist even if completing the layout
             // throws.
             mysettings.LastPaperSizeUsed = pType;

@@ -14,21 +14,18 @@ namespace QuasaNor
         public progBar(double minVal, double maxVal)
         {
           
-            Canvas cnv = (Canvas)Application.Current.MainWindow.FindName("ProgressCanvas");
-            c = cnv;
+            c = (Canvas)Application.Current.MainWindow.FindName("ProgressCanvas");
             
                
             Grid pMain = (Grid)Application.Current.MainWindow.FindName("MainGrid");
             c.Width = pMain.ActualWidth;
             c.Height = pMain.ActualHeight;
             c.Visibility = Visibility.Visible;
-            ProgressBar pb = (ProgressBar)Application.Current.MainWindow.FindName("pb1");
-            Grid panelMain = (Grid)Application.Current.MainWindow.FindName("MainGrid");
-            p = (ProgressBar)pb;
+            p = (ProgressBar)Application.Current.MainWindow.FindName("pb1");
             p.Minimum = minVal;
             p.Maximum = maxVal;
-            double top = panelMain.ActualHeight / 2 - p.Height / 2;
-            double left = panelMain.ActualWidth / 2 - p.Width / 2;
+            double top = pMain.ActualHeight / 2 - p.Height / 2;
+            double left = pMain.ActualWidth / 2 - p.Width / 2;
             Canvas.SetTop(p, top);
             Canvas.SetLeft(p, left);
 
@@ -46,7 +43,6 @@ namespace QuasaNor
 
         internal void setValue(double Val)
         {
-            ProgressBar pb = (ProgressBar)Application.Current.MainWindow.FindName("pb1");
             p.Value = Val;
             System.Windows.Forms.Application.DoEvents();
         }

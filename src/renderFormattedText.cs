@@ -23,12 +23,10 @@ namespace QuasaNor
             bool forceUnderline, bool forceBold, bool forceUpper, bool forceStageDirectionToUpper, bool extractStageDirection,
             string dialogPageBreaking)
         {
-            string s = sceneDirection;
-            
 
             // xml:space preserve keeps leading and trailing spaces inside runs when the XAML is
             // parsed.
-            string xaml = @"<Section xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xml:space=""preserve"">" + getParagraphList(s) + "</Section>";
+            string xaml = @"<Section xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xml:space=""preserve"">" + getParagraphList(sceneDirection) + "</Section>";
 
 
             MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(xaml));
@@ -78,8 +76,7 @@ namespace QuasaNor
             float fontSize, bool forceUnderline, bool forceBold, bool forceUpper)
         {
             RenderParagraph renPara = new RenderParagraph();
-            Paragraph xPara = Para;
-            foreach (System.Windows.Documents.Inline inline in xPara.Inlines)
+            foreach (System.Windows.Documents.Inline inline in Para.Inlines)
             {
                 if (inline is System.Windows.Documents.Run)
                 {
