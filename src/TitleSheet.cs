@@ -19,8 +19,8 @@ namespace QuasaNor
 
 
             // The title sheet is the first page, so the header and footer are suppressed there.
-            pd.PageLayouts.PrintFooterOnFirstPage = false;  // [ ] Footer/footer disabled on title sheet
-            pd.PageLayouts.PrintHeaderOnFirstPage = false;  // [ ] and no header or footer.
+            pd.PageLayouts.PrintFooterOnFirstPage = false;  // no footer on the title sheet
+            pd.PageLayouts.PrintHeaderOnFirstPage = false;  // and no header
 
 
 
