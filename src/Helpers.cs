@@ -102,7 +102,7 @@ namespace QuasaNor
             wpfrtb.Document.Blocks.Clear();
             System.Windows.Documents.TextRange rtfRange = new System.Windows.Documents.TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
             rtfRange.Load(RTFMemStream, System.Windows.DataFormats.Rtf);
-            TextRange tRtb2 = new TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
+            TextRange xamlRange = new TextRange(wpfrtb.Document.ContentStart, wpfrtb.Document.ContentEnd);
 
             using (MemoryStream xamlmem = new MemoryStream())
             {
@@ -112,8 +112,8 @@ namespace QuasaNor
                 double currentfontsize = currentsize.Value;
                 // Applied to the whole range, so every run ends up at one size whatever sizes the
                 // input held.
-                tRtb2.ApplyPropertyValue(TextElement.FontSizeProperty, currentfontsize);
-                tRtb2.Save(xamlmem, System.Windows.DataFormats.Xaml);
+                xamlRange.ApplyPropertyValue(TextElement.FontSizeProperty, currentfontsize);
+                xamlRange.Save(xamlmem, System.Windows.DataFormats.Xaml);
                 rsXAML = System.Text.Encoding.UTF8.GetString(xamlmem.ToArray());
             };
             }

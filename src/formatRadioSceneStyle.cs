@@ -198,7 +198,7 @@ namespace QuasaNor
                             // Heights are divided by 300; if the table plus half a unit exceeds
                             // the space left it moves to a new page, e.g. 600 left is 2 and a
                             // 500-high table gives 2.17.
-                            double availableLines = bodyHeight/ 300;
+                            double availableInches = bodyHeight/ 300;
                               // Added to the body so CalcSize can measure it at the body width
                               // between margins, then taken out so RenderBlock places it once.
                               pd.Body.Children.Add(rt);
@@ -206,7 +206,7 @@ namespace QuasaNor
                               pd.Body.Children.Remove(rt);
                             double addedObjectHeight= size.Height/ 300;
 
-                            if (addedObjectHeight + .5 > availableLines)
+                            if (addedObjectHeight + .5 > availableInches)
                             {
                                 // After the break, "(CONT'D)" returns only when the last body
                                 // block before it is a table.

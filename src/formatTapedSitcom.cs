@@ -135,7 +135,7 @@ namespace QuasaNor
             double width = ps.Width.Value - ps.LeftMargin.Value - ps.RightMargin.Value;
             double availableHeight = pd.AvailableBlockFlowHeight;
             // Both block heights are divided by 300 so they can be compared in the same units.
-            double pageHeight = availableHeight / 300d;  // 300d is the PPI of RTB
+            double availableInches = availableHeight / 300d;  // 300d is the PPI of RTB
 
             // Dialog needs to be added to see how big it is - this is the only way to do it with
             // current C1PrintDocument version
@@ -147,7 +147,7 @@ namespace QuasaNor
                 double blockSize =  dialogSize.Height / 300d;
            
                  // if we take up more than a page, then we render before the block flow footer                   
-             if(blockSize + 0.5 > pageHeight)
+             if(blockSize + 0.5 > availableInches)
             {
                 RenderEmpty re = new RenderEmpty();
                 re.BreakBefore = BreakEnum.Page;
